@@ -1,0 +1,75 @@
+using System;
+using System.Threading.Tasks;
+using Xamarin.Android.Net;
+using System.Net.Http;
+using System.Net;
+using Android.Content;
+using Newtonsoft.Json;
+
+namespace com.synonix.shared
+{
+    public static class FetchData
+    {
+        public static async Task GetAsync(string url, Action<string> callback)
+        {
+            var currentURL = url;
+            
+            try
+            {
+                var appState = GlobalState.GetInstance();
+            
+                var startTime = DateTime.Now;
+                
+                var id = "ID: " + startTime.ToFileTimeUtc() + "; API call: " + url;
+                var id2 = "ID: " + startTime.ToFileTimeUtc() + "; API response received.";
+
+                url += "&apiToken=" + appState.apiToken;
+
+                var httpClient = new HttpClient(new AndroidClientHandler());
+
+                var taskA = httpClient.GetStringAsync(url); 
+
+                var responseString = await taskA;
+            
+                var endTime = DateTime.Now;
+                var diff = endTime.Subtract(startTime).TotalMilliseconds;
+                // An expired token is detected by the response text. It triggers a login, the new
+                // token and analytics flags are stored, and the original URL is requested again.
+                // The login returns a success message rather than this text, yet every re-request
+                // that gets this text logs in again with no limit.
+                if (responseString.Contains("Invalid api token")) {
+                    
+                    var loginUrl = SynonixConstants.URL + SynonixConstants.API_PATH + "login?&username=" + Uri.EscapeDataString(appState.userId ?? "") + "&password=" + Uri.EscapeDataString(appState.password ?? "") + "&apiKey=" + Uri.EscapeDataString(appState.apiKey ?? "");
+                
+                    taskA = httpClient.GetStringAsync(loginUrl); 
+                    
+                    var apiTokenResult = await taskA;
+                    var apiTokenResponse = JsonConvert.DeserializeObject<JsonResponseApiToken>(apiTokenResult);
+                    // Throws on failed credentials, and the general catch below turns this into an
+                    // error JSON for the callback.
+                    apiTokenResponse.Validate();
+                    appState.apiToken = apiTokenResponse.result.apiToken;
+                    appState.analyticsEnabledAtUserGroupLevel = apiTokenResponse.result.analyticsEnabledAtUserGroupLevel;
+                    appState.collectAnalytics = apiTokenResponse.result.analyticsEnabledAtUserLevel &&
+                                                apiTokenResponse.result.analyticsEnabledAtUserGroupLevel;
+
+                    // currentURL is used because url already holds the old token.
+                    await GetAsync(currentURL, callback); // after generating a new api token, the previous request can be sent again
+                } else {
+                    callback(responseString);
+                }
+            } catch (WebException e) {
+                Console.WriteLine(e.StackTrace);
+                // Callers always get a JSON-like string, never an exception, with errors shaped as
+                // status/reason. This makes JsonResponse.Validate raise WebException for network
+                // failures.
+                callback("{status:\"error\", reason:\"Web Exception\"}");
+            } catch (HttpRequestException e) {
+                Console.WriteLine(e.StackTrace);
+                callback("{status:\"error\", reason:\"Web Exception\"}");
+            } catch (Exception e) {
+                callback("{status:\"error\", reason:\"" + e.Message + "\"}");
+            }
+        }
+    }
+}
