@@ -1,8 +1,10 @@
+using System;
+
 namespace com.synonix.shared
 {
     public static class SynonixConstants
     {
-        public static readonly string URL = "https://my.meterportal.example";
+        public static readonly string URL = Environment.GetEnvironmentVariable("SYNONIX_URL") ?? "https://my.meterportal.example";
         
         
         /// <summary>
