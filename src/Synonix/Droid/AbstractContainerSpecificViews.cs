@@ -418,10 +418,9 @@ namespace Synonix.Droid
                 if (dayChartUtils.totalEnergiesAndCosts.ContainsKey("notAvailable"))
                 {
                     ChangeRangeTextVisibility(dayChartUtils.totalEnergiesAndCosts);
-                    // This hides the total views, not the range views, while the range views take
-                    // the no-info text.
-                    liveAndCostViewRefs.totalTV3.Visibility = ViewStates.Gone;
-                    liveAndCostViewRefs.totalTV2.Visibility = ViewStates.Gone;
+                    // The range views take the no-info text in the first of them.
+                    tv6.Visibility = ViewStates.Gone;
+                    tv5.Visibility = ViewStates.Gone;
                 }
                 else
                 {

@@ -84,12 +84,11 @@ namespace Synonix.Droid
                 unit = "MWh";
             }
 
-            usageText.Text = "\t" + energyUsageValue.ToString() + " " + unit;
+            usageText.Text = "\t" + Math.Round(energyUsageValue * Math.Pow(10, chartScaleFactor), 2).ToString() + " " + unit;
 
             Tariff tariff = appState.GetSelectedContainer().tariff;
             if (tariff != null)
             {
-                energyUsageValue *= Math.Pow(10, chartScaleFactor);
                 var tmpPrice = Math.Round((double) (energyUsageValue * tariff.pricePerKWh), 2);
                 double roundedDownPrice = Math.Round(0.009, 2);
 

@@ -44,7 +44,7 @@ namespace Synonix.Droid
         /// The placeholder is inserted at index 0 in OnCreateView, so the stored class indexes are
         /// offset by one.
         /// </summary>
-        private IList<string> efficiencyClasses = new List<string>() { "A+++", "A++", "A+", "A", "B", "c", "D", "E", "F", "G", "Unbekannt" };
+        private IList<string> efficiencyClasses = new List<string>() { "A+++", "A++", "A+", "A", "B", "C", "D", "E", "F", "G", "Unbekannt" };
 		private IList<string> years = new List<string>();
 
 		public ApplianceDetailsFragment (Context context, ApplianceDetails appliance)

@@ -49,6 +49,7 @@ namespace Synonix.Droid
             AwesomeRadioButton iconRow = view.FindViewById<AwesomeRadioButton> (Resource.Id.applianceIconRow);
             TextView txtTitle = view.FindViewById<TextView>(Resource.Id.applianceTitleRow);
             AwesomeRadioButton moreInfoButton = view.FindViewById<AwesomeRadioButton> (Resource.Id.moreInfoButton);
+            iconRow.Tag = moreInfoButton.Tag = position;
             float borderwidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, activity.Resources.DisplayMetrics);
             float radius = TypedValue.ApplyDimension (ComplexUnitType.Dip, (float) 5, activity.Resources.DisplayMetrics);
             GradientDrawable buttonShape = new GradientDrawable();

@@ -410,11 +410,14 @@ namespace Synonix.Droid
 
 			var xAxis = (DateTimeAxis)plotModel.DefaultXAxis;
 			var yAxis = (LinearAxis)plotModel.DefaultYAxis;
-			// A start before the first measurement moves the end, not the start, to the local
-			// first-measurement time. The sort that follows swaps them into order.
+			// These record the container bounds at selection time. SetTimeExtractionRanges
+			// compares against them to detect ends pinned to the data edges.
+			appState.containerToAtSelection = appState.GetSelectedContainer().lastMeasurementTime;
+			appState.containerFromAtSelection = appState.GetSelectedContainer().firstMeasurementTime;
+			// A start before the first measurement moves the start to the local first-measurement time.
 			if (fromTime < appState.GetSelectedContainer().firstMeasurementTime)
 			{
-				appState.timeWindowTo = CalendarUtils.ToUnixTime(GetLocalDateTime(appState.containerFromAtSelection), false);
+				appState.timeWindowFrom = CalendarUtils.ToUnixTime(GetLocalDateTime(appState.containerFromAtSelection), false);
 			}
 
 			if (appState.timeWindowFrom < CalendarUtils.ToUnixTime(DateTimeAxis.ToDateTime(xAxis.DataMinimum), false))
@@ -449,10 +452,6 @@ namespace Synonix.Droid
 			toTime = CalendarUtils.ToUnixTime(CalendarUtils.ConvertUnixTimeStamp (appState.timeWindowTo, false),true);
 			if ( fromTime< appState.GetSelectedContainer().lastMeasurementTime && toTime <= appState.GetSelectedContainer().lastMeasurementTime)
 			{
-				// These record the container bounds at selection time. SetTimeExtractionRanges
-				// compares against them to detect ends pinned to the data edges.
-				appState.containerToAtSelection = appState.GetSelectedContainer().lastMeasurementTime;
-				appState.containerFromAtSelection = appState.GetSelectedContainer().firstMeasurementTime;
 				ShowToolTipAndDisplayInfo (plotView, showInfo, false);
 			}
 		}

@@ -113,8 +113,8 @@ namespace Synonix.Droid
 					catch (Exception e)
 					{
 						Console.WriteLine(e);
-						// Tabs are still added on failure. footerElements may then be null, and
-						// selecting a tab would dereference it.
+						// Tabs are still added on failure. footerElements is then null, and the
+						// tabs show the load-error text.
 						AddTabs();
 					}
 					finally
@@ -159,15 +159,15 @@ namespace Synonix.Droid
 			// Tags are boxed ints, so Equals against int literals matches by value.
 			if (actionBar.SelectedTab.Tag.Equals(0))
 			{
-				html = footerElements.imprintPageMarkup;
+				html = footerElements?.imprintPageMarkup;
 			}
 			else if (actionBar.SelectedTab.Tag.Equals(1))
 			{
-				html = footerElements.privacyPageMarkup;
+				html = footerElements?.privacyPageMarkup;
 			}
 			else if (actionBar.SelectedTab.Tag.Equals(2))
 			{
-				html = footerElements.termsAndConditionsPageMarkup;
+				html = footerElements?.termsAndConditionsPageMarkup;
 			}
 
 			// A null page shows the localized error text. The style wrapper is assigned back to
@@ -338,7 +338,7 @@ namespace Synonix.Droid
 			editor.Clear();
 			editor.Commit();
 
-			string url = SynonixConstants.URL + SynonixConstants.API_PATH + "deregisterDevice?&platform=ANDROID&deviceId=" + Android.OS.Build.Serial;
+			string url = SynonixConstants.URL + SynonixConstants.API_PATH + "deregisterDevice?&platform=ANDROID&deviceId=" + Firebase.Iid.FirebaseInstanceId.Instance.Id;
 			UnRegisterNotifications (url);
 
 			GlobalState.GetInstance().Reset();

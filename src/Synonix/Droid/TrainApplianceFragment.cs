@@ -138,12 +138,12 @@ namespace Synonix.Droid
 
         private void AddApplianceClicked(object sender, EventArgs e)
         {
-            // The placeholder added to the shared list is a different object from the one passed
-            // to the dialog below.
-            ApplianceListFragment.appliances.Add(new Shared.ApplianceDetails { category = new Shared.ApplianceCategory("GHOST2") });
+            // The new appliance added to the shared list is the one the dialog below edits.
+            var appliance = new Shared.ApplianceDetails { category = new Shared.ApplianceCategory("GHOST2") };
+            ApplianceListFragment.appliances.Add(appliance);
             FragmentTransaction transaction = FragmentManager.BeginTransaction();
 
-            ApplianceDetailsFragment applianceDetailsFragment = new ApplianceDetailsFragment(Activity, new Shared.ApplianceDetails { category = new Shared.ApplianceCategory("GHOST2") });
+            ApplianceDetailsFragment applianceDetailsFragment = new ApplianceDetailsFragment(Activity, appliance);
             applianceDetailsFragment.Show(transaction, "Dialog Fragment");
         }
 

@@ -56,7 +56,7 @@ namespace Synonix.Droid
                 liveAndCostViewRefs.houseTV.Text = Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G",
                                                        CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
 
-                if (appState.liveSeries[0].valuesDecompressed[appState.liveSeries[0].valuesDecompressed.Count - 1].value != 0)
+                if (appState.liveSeries[0].valuesDecompressed[appState.liveSeries[0].valuesDecompressed.Count - 1].y != 0)
                 {
                     liveAndCostViewRefs.houseTV.SetTextColor(Color.ParseColor(appState.userGroup.GetConsumptionColor()));
                 }

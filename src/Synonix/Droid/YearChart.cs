@@ -99,9 +99,9 @@ namespace Synonix.Droid
 
 		public override long GetActivityStartTime(int categoryIndex)
 		{
-			// Builds day, month label and year text, for example "3\tMarch\t<label>", and parses
-			// it; the month name must parse in the current culture.
-			string dateString =  (categoryIndex + 1).ToString() + "\t" + ((CategoryAxis) xAxis).Labels[categoryIndex] + "\t" + MainActivity.dateTV.Text;
+			// Builds the first day, month label and year text, for example "1\tMarch\t<label>", and
+			// parses it; the month name must parse in the current culture.
+			string dateString =  "1\t" + ((CategoryAxis) xAxis).Labels[categoryIndex] + "\t" + MainActivity.dateTV.Text;
 			DateTime date = DateTime.Parse(dateString);
             date = DateTime.SpecifyKind(date, DateTimeKind.Local);
             var result = CalendarUtils.ToUnixTime(date, true);

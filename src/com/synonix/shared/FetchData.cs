@@ -38,8 +38,8 @@ namespace com.synonix.shared
                 // The login returns a success message rather than this text, yet every re-request
                 // that gets this text logs in again with no limit.
                 if (responseString.Contains("Invalid api token")) {
-                    
-                    var loginUrl = SynonixConstants.URL + SynonixConstants.API_PATH + "login?&username=" + Uri.EscapeDataString(appState.userId ?? "") + "&password=" + Uri.EscapeDataString(appState.password ?? "") + "&apiKey=" + Uri.EscapeDataString(appState.apiKey ?? "");
+                    // userId and password are already escaped by LogIn.
+                    var loginUrl = SynonixConstants.URL + SynonixConstants.API_PATH + "login?&username=" + (appState.userId ?? "") + "&password=" + (appState.password ?? "") + "&apiKey=" + Uri.EscapeDataString(appState.apiKey ?? "");
                 
                     taskA = httpClient.GetStringAsync(loginUrl); 
                     
