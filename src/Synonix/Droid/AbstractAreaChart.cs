@@ -150,7 +150,7 @@ namespace Synonix.Droid
                             }
 
                             // No smoothing: the curve runs straight between samples.
-                            areaSeries.Smooth = false;
+                            areaSeries.InterpolationAlgorithm = null;
 
                             for (int i = 0; i < consumptionSeriesItem.valuesDecompressed.Count; i++)
                                 this.AddPointToAreaSeries(consumptionSeriesItem.valuesDecompressed[i], areaSeries, consumptionSeriesItem.type.Equals("VOLTAGE"));

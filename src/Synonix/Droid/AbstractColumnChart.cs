@@ -199,7 +199,7 @@ namespace Synonix.Droid
 
         public override void UpdateTimeRange()
         {
-            timeRange = GetTimeRange(appState.GetSelectedContainer().lastMeasurementTime, GetScope());
+            timeRange = CalendarUtils.GetTimeRange(appState.GetSelectedContainer().lastMeasurementTime, GetScope());
         }
 
         void AddSeriesAndPlot(List<ColumnSeries> columnSeriesList)

@@ -465,7 +465,7 @@ namespace Synonix.Droid
         /// Switches to kW from 100000 W in magnitude, e.g. -150000 W gives kW with scale -3.
         /// Callers multiply by 10^scale.
         /// </summary>
-        public void SetLiveUnitsAndScaleFactor(double? value1, double? value2, double? value3)
+        public void SetLiveUnitsAndScaleFactor(double? value1, double? value2 = null, double? value3 = null)
         {
             liveUnits = "W";
             liveScaleFactor = 0;
@@ -482,7 +482,7 @@ namespace Synonix.Droid
         /// <summary>
         /// MWh starts at 10000 kWh in magnitude. Below that, the scale stays 0.
         /// </summary>
-        public void SetConsumptionUnitsAndScaleFactor(double? value1, double? value2, double? value3)
+        public void SetConsumptionUnitsAndScaleFactor(double? value1, double? value2 = null, double? value3 = null)
         {
             consumptionUnits = "kWh";
             consumptionScaleFactor = 0;

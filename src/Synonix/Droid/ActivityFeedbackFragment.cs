@@ -56,7 +56,7 @@ namespace Synonix.Droid
             {
                 try
                 {
-                    List<Shared.ApplianceActivity> aActivities = JsonConvert.DeserializeObject<Shared.JsonResponseApplianceActivities>(response).result;
+                    List<Shared.ApplianceActivity> aActivities = new List<Shared.ApplianceActivity>(JsonConvert.DeserializeObject<Shared.JsonResponseApplianceActivities>(response).result);
                     // Orders by the comparison ApplianceActivity defines.
                     aActivities.Sort();
                     activitiesList.Adapter = new ActivitiesAdapter(aActivities, Activity);

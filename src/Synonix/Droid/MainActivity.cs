@@ -8,8 +8,6 @@ using Android.OS;
 using Android.Widget;
 using Android.Content;
 using Info.Hoang8f.Android.Segmented;
-using Synonix.Droid.Services;
-using Synonix.Droid.ChangePassword;
 using System.Net;
 using System.IO;
 using Android.Support.V4.Content;

@@ -135,7 +135,7 @@ namespace Synonix.Droid
                 alert = notification.title + " " + notification.body;
 
                 //showing a dialog containing the received alert
-                FragmentTransaction transaction = MainActivity.mainFragmentManager.BeginTransaction();
+                Android.App.FragmentTransaction transaction = MainActivity.mainFragmentManager.BeginTransaction();
                 // Shown through MainActivity's fragment manager, which needs the activity to
                 // exist; failures land in the catch below and the alert is still saved.
                 NotificationPopUpFragment notificationsDialog = new NotificationPopUpFragment();

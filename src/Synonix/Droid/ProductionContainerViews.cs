@@ -22,7 +22,6 @@ using System.Runtime.Serialization.Json;
 
 using Android.Graphics.Drawables;
 using Android.Support.V7.Preferences;
-using Com.Synonix.D1Backend.Messages;
 using Android.Support.V4.View;
 using DK.Ostebaronen.Droid.ViewPagerIndicator;
 using Android.Support.V4.App;

@@ -39,7 +39,7 @@ namespace Synonix.Droid
 
 			GlobalState appState = GlobalState.GetInstance();
 
-			if (appState.selectedTimeSpan == SynonixConstants.SelectedTimeSpan.REAL_TIME)
+			if (appState.selectedTimeSpan == SynonixConstants.SelectedTimeSpan.LIVE)
 			{
 				// In real time only the extended container stays as it was; the summary chart,
 				// cost panel and cost chart are all removed from layout.

@@ -1,4 +1,4 @@
-// Stand-in: namespaces of the Android platform that the shared code only imports.
-namespace Android.Content { internal static class NamespaceAnchor { } }
-namespace Android.Graphics { internal static class NamespaceAnchor { } }
-namespace Android.Net { internal static class NamespaceAnchor { } }
+// Stand-in: namespaces of the Android platform that the app only imports.
+namespace Android.Animation { internal static class NamespaceAnchor { } }
+namespace Android.Media { internal static class NamespaceAnchor { } }
+namespace Android.Icu.Util { internal static class NamespaceAnchor { } }

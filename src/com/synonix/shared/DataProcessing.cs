@@ -129,7 +129,7 @@ namespace com.synonix.shared
         /// scaled by 1/1000, and x gaps in milliseconds are divided by 3.6e6 to get hours. Values
         /// below the floor add nothing, and values above the cap add the full band.
         /// </summary>
-        public static double RectangleEnergyAndCost(ConsumptionSeries cs, int sign) 
+        public static double RectangleEnergyAndCost(ConsumptionSeries cs, int sign = -1) 
         {
             var appState = GlobalState.GetInstance();
             var digit = new LimitDigits();

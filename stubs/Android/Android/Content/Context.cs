@@ -1,0 +1,105 @@
+// Stand-in for Android.Content's Context, ContextWrapper and Intent: system services, resources, preferences, activity starts.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.OS;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Content
+{
+    public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 32768, MultiProcess = 4 }
+
+    public abstract partial class Context : Java.Lang.Object
+    {
+        public const string LayoutInflaterService = "layout_inflater", ConnectivityService = "connectivity", NotificationService = "notification",
+            InputMethodService = "input_method", WindowService = "window";
+        public virtual Resources Resources => Resources.Instance;
+        public virtual string PackageName => Host.Host.PackageName;
+        public virtual PackageManager PackageManager => PackageManager.Instance;
+        public virtual Context ApplicationContext => Host.Host.Application;
+        public virtual Resources.Theme Theme => Resources.Theme.Instance;
+        public AssetManager Assets => new AssetManager();
+        public string GetString(int resId) => Resources.GetString(resId);
+        public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
+        public virtual Java.Lang.Object GetSystemService(string name) => name switch
+        {
+            LayoutInflaterService => new LayoutInflater(this),
+            ConnectivityService => new Android.Net.ConnectivityManager(),
+            NotificationService => NotificationManager.Instance,
+            InputMethodService => new Android.Views.InputMethods.InputMethodManager(),
+            WindowService => new WindowManagerImpl(),
+            _ => null
+        };
+        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
+        public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => TypedArray.From(set, attrs);
+        public virtual void StartActivity(Intent intent) => ActivityManager.Start(intent, this as Activity);
+        public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
+    }
+
+    public partial class ContextWrapper : Context
+    {
+        public ContextWrapper() { BaseContext = new ContextImpl(); }
+        public ContextWrapper(Context context) { BaseContext = context; }
+        public Context BaseContext { get; protected set; }
+    }
+
+    // the system's context behind every activity, service and the application
+    internal sealed class ContextImpl : Context { }
+
+    public partial class Intent : Java.Lang.Object
+    {
+        public const string ActionMain = "android.intent.action.MAIN", ActionView = "android.intent.action.VIEW", ActionDial = "android.intent.action.DIAL",
+            ActionCall = "android.intent.action.CALL", ActionSend = "android.intent.action.SEND", ActionSendto = "android.intent.action.SENDTO",
+            ExtraEmail = "android.intent.extra.EMAIL";
+        Bundle extras;
+        internal Type Component;
+        public Intent() { }
+        public Intent(Context packageContext, Type type) { Component = type; }
+        public Intent(string action) { Action = action; }
+        public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
+        public string Action { get; set; }
+        public Android.Net.Uri Data { get; set; }
+        public string Type { get; set; }
+        public ActivityFlags Flags { get; set; }
+        public Bundle Extras => extras == null ? null : new Bundle(extras);
+        public Intent SetAction(string action) { Action = action; return this; }
+        public Intent SetType(string type) { Type = type; return this; }
+        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+        Intent Put(string name, object value) { (extras ??= new Bundle()).Map[name] = value; return this; }
+        public Intent PutExtra(string name, string value) => Put(name, value);
+        public Intent PutExtra(string name, string[] value) => Put(name, value);
+        public Intent PutExtra(string name, int value) => Put(name, value);
+        public Intent PutExtra(string name, long value) => Put(name, value);
+        public Intent PutExtra(string name, bool value) => Put(name, value);
+        public Intent PutExtras(Bundle b) { if (b != null) foreach (var kv in b.Map) Put(kv.Key, kv.Value); return this; }
+        public Intent ReplaceExtras(Intent src) { extras = src?.extras == null ? null : new Bundle(src.extras); return this; }
+        public Intent ReplaceExtras(Bundle b) { extras = b == null ? null : new Bundle(b); return this; }
+        public string GetStringExtra(string name) => extras?.GetString(name);
+        public int GetIntExtra(string name, int defaultValue) => extras?.GetInt(name, defaultValue) ?? defaultValue;
+        public bool GetBooleanExtra(string name, bool defaultValue) => extras?.GetBoolean(name, defaultValue) ?? defaultValue;
+        public bool HasExtra(string name) => extras?.ContainsKey(name) == true;
+        public override string ToString() => "Intent { " + string.Join(" ", new[] { Action == null ? null : "act=" + Action, Data == null ? null : "dat=" + Data, Type == null ? null : "typ=" + Type,
+            Component == null ? null : "cmp=" + Component.Name, extras == null ? null : "extras=" + string.Join(",", extras.Map.Select(kv => kv.Key + "=" + (kv.Value is string[] a ? "[" + string.Join(",", a) + "]" : kv.Value))) }.Where(s => s != null)) + " }";
+    }
+
+    [Flags]
+    public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x4000000, ClearTask = 0x8000, SingleTop = 0x20000000, NoHistory = 0x40000000 }
+
+    public partial class ActivityNotFoundException : Java.Lang.RuntimeException
+    {
+        public ActivityNotFoundException(string message) : base(message) { }
+    }
+
+    public interface IDialogInterface : Android.Runtime.IJavaObject { void Cancel(); void Dismiss(); }
+
+    public partial class DialogClickEventArgs : EventArgs
+    {
+        public DialogClickEventArgs(int which) { Which = which; }
+        public int Which { get; }
+    }
+}
