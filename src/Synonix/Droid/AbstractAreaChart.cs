@@ -49,9 +49,11 @@ namespace Synonix.Droid
                 if (appState.selectedTab.Equals(SelectedTab.DISAGGREGATION) && appState.selectedTimeSpan.Equals(SelectedTimeSpan.DAY) && !appState.dayPanOrZoom)
                     UpdateApplianceListAndTable();
 
-                // During a gesture the X-axis limits stay where the user panned or zoomed.
+                // During a gesture the X-axis limits stay where the user panned or zoomed; later
+                // loads fix them to the period again.
                 if (!plottingOnGesture)
                     SetXAxisLimits();
+                plottingOnGesture = false;
 
                 // Cleared only after the series are on the plot, or after UpdateChart has appended
                 // its points.
@@ -159,8 +161,6 @@ namespace Synonix.Droid
                         }
                     }
 
-                    if (!plottingOnGesture)
-                        plottingOnGesture = false;
                 }
                 catch (Exception e)
                 {
@@ -351,6 +351,8 @@ namespace Synonix.Droid
                 
                     foreach (var appliance in appState.appliances)
                     {
+                        if (!activityMap.ContainsKey(appliance.label))
+                            continue;
                         var activities = (List<ApplianceActivity>)activityMap[appliance.label];
                         // Sorted in place by the ApplianceActivity ordering, so the appliance and
                         // activityMap hold the same sorted list.

@@ -297,12 +297,11 @@ namespace Synonix.Droid
         {
             var increment = 0;
             var timeRange = GetTimeRange();
-            var tempDate = ConvertUnixTimeStamp(timeRange.to, false);
+            var tempDate = ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime();
 
-            // The difference in days from the end of the current range is divided by the period
-            // length and rounded up, so any date past the range counts as at least one further
-            // period; for example 10 days with a 7-day period gives 2.
-            increment = (int) Math.Ceiling((double)(selectedDate.Subtract(tempDate).Days) / GetDaysInTimePeriod());
+            // The number of whole months or years from the shown period to the chosen date's one.
+            increment = (selectedDate.Year - tempDate.Year) * (GetScope() == TimeRange.Scope.Year ? 1 : 12);
+            increment += GetScope() == TimeRange.Scope.Year ? 0 : selectedDate.Month - tempDate.Month;
 
             return increment;
         }

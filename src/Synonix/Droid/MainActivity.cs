@@ -178,7 +178,7 @@ namespace Synonix.Droid
                     {
                         // Only these five keys are forwarded to the notification. TryAdd ignores a
                         // repeated key.
-                        if (key.Equals("id") || key.Equals("startTime")
+                        if (key.Equals("uuid") || key.Equals("startTime")
                                 || key.Equals("endTime") || key.Equals("title")
                                 || key.Equals("body"))
                         {
@@ -270,7 +270,7 @@ namespace Synonix.Droid
             // before this runs.
             liveAndCostViewRefs.GetViewReferences(ref appContext);
             liveAndCostViewRefs.GetStringRefrences(ref appContext);
-            disaggregationList = FindViewById<ListView>(Resource.Id.disaggregationList);
+            disaggregationList = FindViewById<ListView>(Resource.Id.chart_disaggregation_loadings);
             segmentedGroup = FindViewById<SegmentedGroup>(Resource.Id.viewSegmentGroup);
             segment1 = FindViewById<AwesomeRadioButton>(Resource.Id.awesomeRadioButton1);
             segment2 = FindViewById<AwesomeRadioButton>(Resource.Id.awesomeRadioButton2);
@@ -442,6 +442,7 @@ namespace Synonix.Droid
         {
             if (GlobalState.GetInstance().selectedTimeSpan != SynonixConstants.SelectedTimeSpan.LIVE)
             {
+                layoutDate.Visibility = ViewStates.Visible;
                 dateTextView.Text = CalendarUtils.ConvertUnixTimeStamp(currentChart.GetTimeRange().from, false).ToLocalTime().
                 ToString(currentChart.GetDateFormat(), CultureInfo.CreateSpecificCulture(GetString(Resource.String.cultureInfo)));
             }
@@ -1766,6 +1767,21 @@ namespace Synonix.Droid
                 case Resource.Id.priceInformation:
                     StartActivity(typeof(PrivacyActivity));
                     return true;
+                case Resource.Id.applianceList:
+                    FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, new ApplianceListFragment()).Commit();
+                    return true;
+                case Resource.Id.trainAppliance:
+                    FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, new TrainApplianceFragment()).Commit();
+                    return true;
+                case Resource.Id.activityReview:
+                    FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, new ActivityFeedbackFragment()).Commit();
+                    return true;
+                case Resource.Id.facilityData:
+                    FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, new MetaFacilityFragment()).Commit();
+                    return true;
+                case Resource.Id.feedback:
+                    StartActivity(typeof(FeedbackActivity));
+                    return true;
                 default:
                     return base.OnOptionsItemSelected(item);
             }
@@ -2014,6 +2030,7 @@ namespace Synonix.Droid
             // Clears both login and stored-notification preferences and resets the global state
             // before returning to login.
             DismissDialog(DIALOG_LOGOUT_MESSAGE);
+            UnRegisterNotifications(SynonixConstants.URL + SynonixConstants.API_PATH + "deregisterDevice?&platform=ANDROID&deviceId=" + Firebase.Iid.FirebaseInstanceId.Instance.Id);
             var prefs = GetSharedPreferences("LogIn.preferences", FileCreationMode.Private);
             var editor = prefs.Edit();
             editor.Clear();

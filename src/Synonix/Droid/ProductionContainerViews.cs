@@ -146,9 +146,9 @@ namespace Synonix.Droid
             }
             else if(appState.showThreePhase == true && appState.GetSelectedContainer().measurementType.Equals("ELECTRICITY"))
             {
-                // Add throws if "notAvailable" is already a key, as it is after
-                // CalculateTotalEnergyAndCost ran with three-phase on.
-                totalEnergiesAndCosts.Add("notAvailable", 0.0);
+                // "notAvailable" may already be a key, as it is after CalculateTotalEnergyAndCost
+                // ran with three-phase on.
+                totalEnergiesAndCosts["notAvailable"] = 0.0;
                 UpdateThreePhaseCost(totalEnergiesAndCosts);
                 return;
             }
@@ -266,7 +266,7 @@ namespace Synonix.Droid
             {
                 // Water containers use a fixed blue colour; all others use the user group's
                 // production colour.
-                tv1.SetTextColor(Android.Graphics.Color.ParseColor(appState.GetSelectedContainer().producerType.Equals("WATER") ? "#FF086FA7" : appState.userGroup.GetProductionColor()));
+                tv1.SetTextColor(Android.Graphics.Color.ParseColor(appState.GetSelectedContainer().producerType.Equals("WATER_TURBINE") ? "#FF086FA7" : appState.userGroup.GetProductionColor()));
                 // The digit count is stored in the shared field costSignificantDigits, so later
                 // rounding elsewhere uses this value too.
                 costSignificantDigits = NumberOfSignificantDigits(totalEnergiesAndCosts["feedReward"]);
@@ -282,7 +282,7 @@ namespace Synonix.Droid
         {
             try
             {
-                tv1.SetTextColor(Android.Graphics.Color.ParseColor(appState.GetSelectedContainer().producerType.Equals("WATER") ? "#FF086FA7" : appState.userGroup.GetProductionColor()));
+                tv1.SetTextColor(Android.Graphics.Color.ParseColor(appState.GetSelectedContainer().producerType.Equals("WATER_TURBINE") ? "#FF086FA7" : appState.userGroup.GetProductionColor()));
                 int significantDigits = NumberOfSignificantDigits(totalEnergiesAndCosts["totalFeed"]);
                 // Units and scale must be set before the multiplication on the next line reads
                 // consumptionScaleFactor.
