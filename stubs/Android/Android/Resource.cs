@@ -9,7 +9,7 @@ namespace Android
     {
         public sealed partial class Attribute { public const int ActionBarSize = 16843499, AlertDialogIcon = 16843605; }
         public sealed partial class Id { public const int Content = 16908290, Text1 = 16908308; }
-        public sealed partial class Layout { public const int SimpleListItem1 = 17367043, SimpleSpinnerItem = 17367048, SimpleSpinnerDropDownItem = 17367049, SimpleDropDownItem1Line = 17367050; }
+        public sealed partial class Layout { public const int SimpleSpinnerItem = 17367048, SimpleSpinnerDropDownItem = 17367049, SimpleDropDownItem1Line = 17367050; }
         public sealed partial class String { public const int Cancel = 17039360, Ok = 17039370; }
 
         internal static string FrameworkString(int id) => id == String.Ok ? "OK" : id == String.Cancel ? "Cancel" : null;
@@ -18,7 +18,7 @@ namespace Android
         internal static View FrameworkLayout(Context ctx, int layout, ViewGroup root, bool attach)
         {
             var t = new TextView(ctx) { Id = Id.Text1 };
-            t.SetSingleLine(layout != Layout.SimpleListItem1);
+            t.SetSingleLine(true);
             t.LayoutParameters = root?.GenerateLayoutParams((ViewGroup.LayoutParams)new ViewGroup.LayoutParams(-1, -2)) ?? new ViewGroup.LayoutParams(-1, -2);
             if (root != null && attach) { root.AddView(t); return root; }
             return t;

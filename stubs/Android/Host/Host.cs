@@ -13,11 +13,11 @@
 //   Host.Current                        the resumed (top) Activity, or null when none is left.
 //   Host.Root                           Current's window content (a View tree: ViewGroup.ChildCount/GetChildAt).
 //   Host.ActionBar                      Current's ActionBar (IsShowing, TabCount, GetTabAt(i).Text, SelectedTab).
-//   Host.MenuItems                      Current's options-menu items that are visible (IMenuItem: ItemId, TitleFormatted).
+//   Host.MenuItems                      Current's options-menu items that are visible (IMenuItem: ItemId).
 //   Host.Dialogs                        open dialogs, oldest first (Dialog; AlertDialog has HostTitle, HostMessage,
 //                                       HostItems, HostButton(which) with which = "positive"|"negative"|"neutral").
 //   Host.Popups                         shown PopupWindows (ContentView).
-//   Host.Events() -> List<string>       the events since last asked, each "kind: text" (toast, notification, intent,
+//   Host.Events() -> List<string>       the events since last asked, each "kind: text" (toast, intent,
 //                                       analytics, crash). Anyone may add one: Events.Add(kind, text).
 //   Host.IdOf(string name) -> int / Host.NameOf(int id) -> string   the app's Resource.Id (framework ids as "android:x").
 //   Host.Find(string idName) -> View    the view with that id: topmost dialog, then popups, then Current (incl. action views).
@@ -26,7 +26,7 @@
 //   Host.Rows(View) -> List<string>     the rows of a ListView/Spinner (AdapterView) from its adapter's GetView.
 //   Host.FindService(string action) -> Type   the class whose [IntentFilter] has that action (e.g.
 //                                       "com.google.firebase.MESSAGING_EVENT", "com.google.firebase.INSTANCE_ID_EVENT").
-//   Host.Log -> List<string>            the device log (Android.Util.Log); also written to <data>/logcat.txt.
+//   Host.Log -> List<string>            the device log (Android.Util.Log, lock it to read); also <data>/logcat.txt. AddLog(line) adds.
 //   Commands (any thread; they run on the UI thread; each returns null when done, or the reason it was refused):
 //     Tap(id) · Type(id, text) · Submit(id) (EditorAction ImeAction.Done) · Pick(id, n) (spinner item, list row or
 //     IPageable page) · Tab(n) · Menu(id) · DialogButton("positive"|"negative"|"neutral") · DialogItem(n) ·
@@ -246,7 +246,7 @@ namespace Android.Host
         public static string Menu(string id) => Run(() =>
         {
             var a = Current; var num = IdOf(id);
-            var item = a?.HostMenu?.Items.FirstOrDefault(i => i.ItemId == num && i.IsVisible && i.IsEnabled);
+            var item = a?.HostMenu?.Items.FirstOrDefault(i => i.ItemId == num && i.IsVisible);
             if (item == null) return "no menu item " + id;
             a.OnMenuItemSelectedHost(item);
             return null;

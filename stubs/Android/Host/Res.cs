@@ -22,8 +22,6 @@ namespace Android.Host
         static Dictionary<(string, string), int> byName = new Dictionary<(string, string), int>();
         static Dictionary<(string, int), string> byId = new Dictionary<(string, int), string>();
         static readonly Dictionary<string, string> values = new Dictionary<string, string>();
-        static readonly Dictionary<string, List<string>> arrays = new Dictionary<string, List<string>>();
-        static readonly Dictionary<int, View> frameworkLayouts = new Dictionary<int, View>();
         static int nextId = 0x7f0f0000;
         public static string Dir;
 
@@ -31,7 +29,7 @@ namespace Android.Host
         {
             Dir = resDir;
             byName = new Dictionary<(string, string), int>(); byId = new Dictionary<(string, int), string>();
-            values.Clear(); arrays.Clear();
+            values.Clear();
             var res = app.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
             if (res != null) AddTable(res, "");
             AddTable(typeof(Android.Resource), "android:");
@@ -42,8 +40,7 @@ namespace Android.Host
                     {
                         var name = (string)e.Attribute("name"); if (name == null) continue;
                         var kind = e.Name.LocalName == "item" ? (string)e.Attribute("type") : e.Name.LocalName;
-                        if (kind == "string-array" || kind == "integer-array" || kind == "array") arrays[name] = e.Elements("item").Select(i => Text(i)).ToList();
-                        else if (kind != null) values[kind + "/" + name] = Text(e);
+                        if (kind != null) values[kind + "/" + name] = Text(e);
                     }
         }
 
@@ -109,8 +106,6 @@ namespace Android.Host
             if (!values.TryGetValue(kind + "/" + name, out var s)) throw new Android.Content.Res.Resources.NotFoundException(kind + "/" + name);
             return Resolve(s);
         }
-
-        public static string[] Array(int id) => arrays.TryGetValue(Name("array", id) ?? "", out var l) ? l.Select(Resolve).ToArray() : throw new Android.Content.Res.Resources.NotFoundException("array " + id);
 
         // resolves "@string/x", "@color/x", "@dimen/x" references to their values
         public static string Resolve(string s)
@@ -198,12 +193,6 @@ namespace Android.Host
         {
             if (layout >> 24 == 0x01) return Android.Resource.FrameworkLayout(ctx, layout, root, attach);
             var x = LoadXml("layout", layout);
-            if (x.Name.LocalName == "merge")
-            {
-                if (root == null || !attach) throw new InflateException("<merge /> can be used only with a valid ViewGroup root and attachToRoot=true");
-                Children(ctx, x, root);
-                return root;
-            }
             var v = Build(ctx, x, root);
             if (root != null && attach) { root.AddView(v); return root; }
             return v;
@@ -221,27 +210,7 @@ namespace Android.Host
 
         static void Children(Context ctx, XElement x, ViewGroup g)
         {
-            foreach (var c in x.Elements())
-            {
-                var tag = c.Name.LocalName;
-                if (tag == "requestFocus") continue;
-                if (tag == "include")
-                {
-                    var lid = RefId(c.Attributes().FirstOrDefault(a => a.Name.LocalName == "layout")?.Value);
-                    var before = g.ChildCount;
-                    Inflate(ctx, lid, g, true);
-                    var inc = new XmlAttributeSet(c);
-                    if (g.ChildCount == before + 1)
-                    {
-                        var v = g.GetChildAt(before);
-                        var id = RefId(inc.Get("id")); if (id != 0) v.Id = id;
-                        if (inc.Get("layout_width") != null && inc.Get("layout_height") != null) v.LayoutParameters = g.GenerateLayoutParams(inc);
-                        var vis = inc.Get("visibility"); if (vis != null) v.ApplyViewAttrs(inc);
-                    }
-                    continue;
-                }
-                g.AddView(Build(ctx, c, g));
-            }
+            foreach (var c in x.Elements()) g.AddView(Build(ctx, c, g));
         }
     }
 

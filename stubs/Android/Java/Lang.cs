@@ -26,16 +26,8 @@ namespace Java.Lang
         public override string ToString() => Boxed != null ? Convert.ToString(Boxed, System.Globalization.CultureInfo.InvariantCulture) : GetType().FullName;
         static Object Box(object v) => new Object { Boxed = v };
         public static implicit operator Object(int v) => Box(v);
-        public static implicit operator Object(long v) => Box(v);
-        public static implicit operator Object(bool v) => Box(v);
-        public static implicit operator Object(double v) => Box(v);
-        public static implicit operator Object(float v) => Box(v);
         public static implicit operator Object(string v) => v == null ? null : new String(v);
         public static explicit operator int(Object v) => v?.Boxed == null ? 0 : Convert.ToInt32(v.Boxed);
-        public static explicit operator long(Object v) => v?.Boxed == null ? 0 : Convert.ToInt64(v.Boxed);
-        public static explicit operator bool(Object v) => v?.Boxed != null && (bool)v.Boxed;
-        public static explicit operator double(Object v) => v?.Boxed == null ? 0 : Convert.ToDouble(v.Boxed);
-        public static explicit operator string(Object v) => v?.ToString();
     }
 
     public sealed partial class String : Object, ICharSequence
@@ -74,15 +66,6 @@ namespace Java.Lang
     public static partial class JavaSystem
     {
         public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-    }
-
-    public interface IRunnable : IJavaObject { void Run(); }
-
-    public sealed partial class Runnable : Object, IRunnable
-    {
-        readonly Action a;
-        public Runnable(Action handler) { a = handler; }
-        public void Run() => a();
     }
 }
 

@@ -16,15 +16,10 @@ namespace Android.App
         public ActionBarNavigationMode NavigationMode { get; set; }
         public Tab SelectedTab { get; private set; }
         public int TabCount => tabs.Count;
-        public int SelectedNavigationIndex => SelectedTab?.Position ?? -1;
-        public string Title { get; set; }
         public View CustomView { get; set; }
-        public int Height => (int)(56 * activity.Resources.DisplayMetrics.Density);
         public void Hide() => IsShowing = false;
         public void Show() => IsShowing = true;
         public void SetDisplayShowHomeEnabled(bool showHome) { }
-        public void SetDisplayShowTitleEnabled(bool showTitle) { }
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
         public Tab NewTab() => new Tab(this);
         public Tab GetTabAt(int index) => tabs[index];
         public void AddTab(Tab tab) => AddTab(tab, tabs.Count);
@@ -34,17 +29,15 @@ namespace Android.App
             tabs.Insert(position, tab);
             if (setSelected) SelectTab(tab);
         }
-        public void RemoveTab(Tab tab) => RemoveTabAt(tabs.IndexOf(tab));
         public void RemoveTabAt(int position)
         {
             int selected = SelectedTab?.Position ?? -1;
             tabs.RemoveAt(position);
             if (selected == position) SelectTab(tabs.Count == 0 ? null : tabs[Math.Max(0, position - 1)]);
         }
-        public void RemoveAllTabs() { tabs.Clear(); SelectedTab = null; }
         public void SelectTab(Tab tab)
         {
-            var ft = activity.FragmentManager.BeginTransaction().DisallowAddToBackStack();
+            var ft = activity.FragmentManager.BeginTransaction();
             if (SelectedTab == tab) tab?.Raise(2, ft);
             else
             {
@@ -65,11 +58,8 @@ namespace Android.App
             public View CustomView { get; set; }
             public int Position => bar.tabs.IndexOf(this);
             public Tab SetText(string text) { Text = text; return this; }
-            public Tab SetText(int resId) { Text = bar.activity.GetString(resId); return this; }
             public Tab SetTag(Java.Lang.Object obj) { Tag = obj; return this; }
             public Tab SetCustomView(View view) { CustomView = view; return this; }
-            public Tab SetCustomView(int layoutResId) { CustomView = new LayoutInflater(bar.activity).Inflate(layoutResId, null); return this; }
-            public void Select() => bar.SelectTab(this);
             public event EventHandler<TabEventArgs> TabSelected;
             public event EventHandler<TabEventArgs> TabUnselected;
             public event EventHandler<TabEventArgs> TabReselected;

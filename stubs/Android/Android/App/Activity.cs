@@ -28,10 +28,6 @@ namespace Android.App
         public FragmentManager FragmentManager => fragments ??= new FragmentManager(this);
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public MenuInflater MenuInflater => new MenuInflater(this);
-        public bool IsFinishing => finishing;
-        public bool IsDestroyed => Destroyed;
-        public string Title { get; set; }
-        public Activity Parent => null;
 
         protected virtual void OnCreate(Bundle savedInstanceState) => Created = true;
         protected virtual void OnStart() { }
@@ -41,19 +37,11 @@ namespace Android.App
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
-        protected virtual void OnNewIntent(Intent intent) { }
-        protected virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnBackPressed() => Finish();
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
-        public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual bool OnMenuItemSelected(int featureId, IMenuItem item)
-        {
-            if (OnOptionsItemSelected(item)) return true;
-            return FragmentManager.Active.Any(f => f.HasOptionsMenu && f.OnOptionsItemSelected(item));
-        }
-        internal void OnMenuItemSelectedHost(IMenuItem item) => OnMenuItemSelected(0, item);
+        internal void OnMenuItemSelectedHost(IMenuItem item) => OnOptionsItemSelected(item);
         [Obsolete("deprecated")] protected virtual Dialog OnCreateDialog(int id) => null;
         [Obsolete("deprecated")] protected virtual void OnPrepareDialog(int id, Dialog dialog) { }
 
@@ -67,13 +55,11 @@ namespace Android.App
         }
         public virtual void Finish() => ActivityManager.Finish(this);
         public void InvalidateOptionsMenu() => Host.Host.Loop.Post(() => { if (!Destroyed) CreateMenu(); }, 0, null);
-        public void SetTitle(int resId) => Title = GetString(resId);
-        public void Recreate() => ActivityManager.Recreate(this);
 
         internal void CreateMenu()
         {
             var m = new HostMenu(this);
-            HostMenu = OnCreateOptionsMenu(m) && OnPrepareOptionsMenu(m) ? m : null;
+            HostMenu = OnCreateOptionsMenu(m) ? m : null;
         }
 
         [Obsolete("deprecated")]
@@ -94,7 +80,6 @@ namespace Android.App
             if (!managedDialogs.TryGetValue(id, out var d)) throw new ArgumentException("no dialog with id " + id + " was ever shown via Activity#showDialog");
             d.Dismiss();
         }
-        public void RemoveDialog(int id) { if (managedDialogs.TryGetValue(id, out var d)) { d.Dismiss(); managedDialogs.Remove(id); } }
 
         internal void PerformCreate(Bundle b) { OnCreate(b); if (!Created) throw new InvalidOperationException(GetType().Name + " did not call through to base.OnCreate()"); FragmentManager.DispatchState(FragmentManager.State.Created); }
         internal void PerformStart() { OnStart(); Started = true; FragmentManager.DispatchState(FragmentManager.State.Started); }

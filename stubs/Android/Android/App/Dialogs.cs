@@ -15,12 +15,10 @@ namespace Android.App
         Window window; bool created;
         internal bool HostCancelable = true;
         public Dialog(Context context) { Context = context; OwnerActivity = context as Activity; }
-        public Dialog(Context context, int themeResId) : this(context) { }
         public Context Context { get; }
         public Activity OwnerActivity { get; set; }
         public Window Window => window ??= new Window(Context);
         public bool IsShowing => Open.Contains(this);
-        public LayoutInflater LayoutInflater => new LayoutInflater(Context);
         public event EventHandler DismissEvent;
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -29,16 +27,15 @@ namespace Android.App
         public void SetContentView(View view) { Window.Content.RemoveAllViews(); Window.Content.AddView(view); }
         public View FindViewById(int id) => Window.DecorView.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
-        public virtual void SetTitle(int titleId) => SetTitle(Context.GetString(titleId));
+        public void SetTitle(int titleId) => SetTitle(Context.GetString(titleId));
         public virtual void SetTitle(string title) { }
         public void SetCancelable(bool flag) => HostCancelable = flag;
         public void SetCanceledOnTouchOutside(bool cancel) { }
-        public bool RequestWindowFeature(int featureId) => true;
         internal void Create() { if (created) return; created = true; OnCreate(null); }
         public virtual void Show()
         {
             if (IsShowing) return;
-            if (OwnerActivity != null && (OwnerActivity.IsDestroyed || OwnerActivity.IsFinishing && !OwnerActivity.Resumed))
+            if (OwnerActivity != null && (OwnerActivity.Destroyed || OwnerActivity.finishing && !OwnerActivity.Resumed))
                 throw new WindowManagerBadTokenException("Unable to add window -- token is not valid; is your activity running?");
             Create();
             OnStart();
@@ -70,7 +67,6 @@ namespace Android.App
         public void SetMessage(string message) => HostMessage = message;
         public void SetCustomTitle(View customTitleView) => CustomTitle = customTitleView;
         public void SetView(View view) => View = view;
-        public void SetIcon(int resId) { }
         public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => buttons[ButtonPositive] = (text, handler);
         public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => buttons[ButtonNegative] = (text, handler);
         public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler) => buttons[ButtonNeutral] = (text, handler);
@@ -116,18 +112,14 @@ namespace Android.App
             readonly Context context;
             readonly List<Action<AlertDialog>> steps = new List<Action<AlertDialog>>();
             public Builder(Context context) { this.context = context; }
-            public Context Context => context;
             Builder Do(Action<AlertDialog> a) { steps.Add(a); return this; }
             string S(int id) => context.GetString(id);
             public Builder SetTitle(string title) => Do(d => d.SetTitle(title));
             public Builder SetTitle(int titleId) => SetTitle(S(titleId));
             public Builder SetMessage(string message) => Do(d => d.SetMessage(message));
             public Builder SetMessage(int messageId) => SetMessage(S(messageId));
-            public Builder SetIcon(int iconId) => this;
             public Builder SetIconAttribute(int attrId) => this;
             public Builder SetCustomTitle(View customTitleView) => Do(d => d.SetCustomTitle(customTitleView));
-            public Builder SetView(View view) => Do(d => d.SetView(view));
-            public Builder SetView(int layoutResId) => Do(d => d.SetView(new LayoutInflater(context).Inflate(layoutResId, null)));
             public Builder SetCancelable(bool cancelable) => Do(d => d.SetCancelable(cancelable));
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Do(d => d.SetButton(ButtonPositive, text, handler));
             public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(S(textId), handler);
@@ -144,11 +136,10 @@ namespace Android.App
     public partial class ProgressDialog : AlertDialog
     {
         public ProgressDialog(Context context) : base(context) { }
-        public bool Indeterminate { get; set; }
         public static ProgressDialog Show(Context context, string title, string message, bool indeterminate) => Show(context, title, message, indeterminate, false);
         public static ProgressDialog Show(Context context, string title, string message, bool indeterminate, bool cancelable)
         {
-            var d = new ProgressDialog(context) { Indeterminate = indeterminate };
+            var d = new ProgressDialog(context);
             d.SetTitle(title); d.SetMessage(message); d.SetCancelable(cancelable);
             d.Show();
             return d;
@@ -169,7 +160,6 @@ namespace Android.App
             SetButton(ButtonNegative, context.GetString(Android.Resource.String.Cancel), null);
         }
         public DatePicker DatePicker { get; }
-        public void UpdateDate(int year, int month, int dayOfMonth) => DatePicker.UpdateDate(year, month, dayOfMonth);
 
         public partial class DateSetEventArgs : EventArgs
         {

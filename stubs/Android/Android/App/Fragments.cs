@@ -20,15 +20,11 @@ namespace Android.App
         public View View { get; internal set; }
         public string Tag { get; internal set; }
         public int Id => ContainerId;
-        public Bundle Arguments { get; set; }
-        public bool HasOptionsMenu { get; private set; }
         public bool IsAdded => Activity != null && !Removing;
-        public bool IsResumed => HostState == FragmentManager.State.Resumed;
         public bool IsVisible => IsAdded && View != null && View.IsShown;
         public Resources Resources => (Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + GetType().Name + " not attached to Activity")).Resources;
         public FragmentManager FragmentManager => Activity?.FragmentManager;
         public string GetString(int resId) => Resources.GetString(resId);
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
         public virtual void OnAttach(Activity activity) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
@@ -42,8 +38,6 @@ namespace Android.App
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public virtual void OnDetach() { }
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual void OnConfigurationChanged(Configuration newConfig) { }
         internal virtual void HostCreateView(ViewGroup container)
         {
             View = OnCreateView(new LayoutInflater(Activity), container, null);
@@ -59,10 +53,8 @@ namespace Android.App
     {
         public Dialog Dialog { get; private set; }
         public bool Cancelable { get; set; } = true;
-        public bool ShowsDialog { get; set; } = true;
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
         public void Show(FragmentTransaction transaction, string tag) { transaction.Add(this, tag); transaction.Commit(); }
-        public void Show(FragmentManager manager, string tag) => Show(manager.BeginTransaction(), tag);
         public virtual void Dismiss()
         {
             Dialog?.Dismiss();
@@ -86,18 +78,14 @@ namespace Android.App
         internal enum State { None, Created, Started, Resumed }
         readonly Activity activity;
         internal readonly List<Fragment> Active = new List<Fragment>();
-        readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
         State state;
         internal FragmentManager(Activity a) { activity = a; }
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentById(int id) => Active.LastOrDefault(f => f.ContainerId == id);
-        public Fragment FindFragmentByTag(string tag) => Active.LastOrDefault(f => f.Tag == tag);
-        public bool ExecutePendingTransactions() { var any = pending.Count > 0; while (pending.Count > 0) { var t = pending[0]; pending.RemoveAt(0); t.Run(); } return any; }
 
         internal void Schedule(FragmentTransaction t)
         {
-            pending.Add(t);
-            Host.Host.Loop.Post(() => { if (pending.Remove(t)) t.Run(); }, 0, null);
+            Host.Host.Loop.Post(t.Run, 0, null);
         }
 
         internal void DispatchState(State s)
@@ -170,8 +158,6 @@ namespace Android.App
             if (!manager.Active.Contains(fragment)) manager.AddFragment(fragment, containerViewId, tag);
         });
         public FragmentTransaction Remove(Fragment fragment) => Op(() => manager.RemoveFragment(fragment));
-        public FragmentTransaction AddToBackStack(string name) => this;
-        public FragmentTransaction DisallowAddToBackStack() => this;
         public int Commit()
         {
             if (committed) throw new Java.Lang.IllegalStateException("commit already called");
@@ -179,7 +165,6 @@ namespace Android.App
             manager.Schedule(this);
             return 0;
         }
-        public int CommitAllowingStateLoss() => Commit();
         internal void Run() { foreach (var op in ops) op(); }
     }
 }

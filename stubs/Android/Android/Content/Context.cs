@@ -64,31 +64,16 @@ namespace Android.Content
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
         public string Type { get; set; }
-        public ActivityFlags Flags { get; set; }
         public Bundle Extras => extras == null ? null : new Bundle(extras);
         public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetType(string type) { Type = type; return this; }
-        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         Intent Put(string name, object value) { (extras ??= new Bundle()).Map[name] = value; return this; }
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, string[] value) => Put(name, value);
-        public Intent PutExtra(string name, int value) => Put(name, value);
-        public Intent PutExtra(string name, long value) => Put(name, value);
-        public Intent PutExtra(string name, bool value) => Put(name, value);
-        public Intent PutExtras(Bundle b) { if (b != null) foreach (var kv in b.Map) Put(kv.Key, kv.Value); return this; }
         public Intent ReplaceExtras(Intent src) { extras = src?.extras == null ? null : new Bundle(src.extras); return this; }
-        public Intent ReplaceExtras(Bundle b) { extras = b == null ? null : new Bundle(b); return this; }
-        public string GetStringExtra(string name) => extras?.GetString(name);
-        public int GetIntExtra(string name, int defaultValue) => extras?.GetInt(name, defaultValue) ?? defaultValue;
-        public bool GetBooleanExtra(string name, bool defaultValue) => extras?.GetBoolean(name, defaultValue) ?? defaultValue;
-        public bool HasExtra(string name) => extras?.ContainsKey(name) == true;
         public override string ToString() => "Intent { " + string.Join(" ", new[] { Action == null ? null : "act=" + Action, Data == null ? null : "dat=" + Data, Type == null ? null : "typ=" + Type,
             Component == null ? null : "cmp=" + Component.Name, extras == null ? null : "extras=" + string.Join(",", extras.Map.Select(kv => kv.Key + "=" + (kv.Value is string[] a ? "[" + string.Join(",", a) + "]" : kv.Value))) }.Where(s => s != null)) + " }";
     }
-
-    [Flags]
-    public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x4000000, ClearTask = 0x8000, SingleTop = 0x20000000, NoHistory = 0x40000000 }
 
     public partial class ActivityNotFoundException : Java.Lang.RuntimeException
     {

@@ -14,8 +14,6 @@ namespace Android.Content
         int GetInt(string key, int defValue);
         long GetLong(string key, long defValue);
         bool GetBoolean(string key, bool defValue);
-        float GetFloat(string key, float defValue);
-        IDictionary<string, object> All { get; }
     }
 
     public interface ISharedPreferencesEditor : Android.Runtime.IJavaObject
@@ -24,7 +22,6 @@ namespace Android.Content
         ISharedPreferencesEditor PutInt(string key, int value);
         ISharedPreferencesEditor PutLong(string key, long value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
         ISharedPreferencesEditor Remove(string key);
         ISharedPreferencesEditor Clear();
         bool Commit();
@@ -69,8 +66,6 @@ namespace Android.Content
         public int GetInt(string key, int defValue) => Read(key, defValue);
         public long GetLong(string key, long defValue) => Read(key, defValue);
         public bool GetBoolean(string key, bool defValue) => Read(key, defValue);
-        public float GetFloat(string key, float defValue) => Read(key, defValue);
-        public IDictionary<string, object> All { get { lock (map) return new Dictionary<string, object>(map); } }
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
         sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
@@ -83,7 +78,6 @@ namespace Android.Content
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
             public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) => Put(key, Removed);
             public ISharedPreferencesEditor Clear() { clear = true; return this; }
             public void Apply() => Commit();

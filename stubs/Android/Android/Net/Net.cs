@@ -15,7 +15,6 @@ namespace Android.Net
     public partial class NetworkInfo : Java.Lang.Object
     {
         public bool IsConnected => true;
-        public bool IsConnectedOrConnecting => true;
         public ConnectivityType Type => ConnectivityType.Wifi;
     }
 

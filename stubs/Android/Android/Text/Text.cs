@@ -6,8 +6,6 @@ using Android.OS;
 
 namespace Android.Text
 {
-    [Flags]
-    public enum InputTypes { Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationPassword = 128, TextVariationEmailAddress = 32, NumberFlagDecimal = 8192 }
     [Flags] public enum SpanTypes { ExclusiveExclusive = 33, ExclusiveInclusive = 34, InclusiveExclusive = 17, InclusiveInclusive = 18 }
 
     public static partial class TextUtils
@@ -48,10 +46,9 @@ namespace Android.Text.Style
 
     public partial class TypefaceSpan : MetricAffectingSpan
     {
-        public TypefaceSpan(string family) { Family = family; }
+        public TypefaceSpan(string family) { }
         public TypefaceSpan(Parcel src) { }
         protected TypefaceSpan(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string Family { get; }
         public override void UpdateMeasureState(TextPaint paint) { }
         public override void UpdateDrawState(TextPaint ds) { }
     }

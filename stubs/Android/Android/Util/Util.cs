@@ -13,16 +13,14 @@ namespace Android.Util
 
     public partial class DisplayMetrics : Java.Lang.Object
     {
-        internal static readonly DisplayMetrics Phone = new DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 3f, ScaledDensity = 3f, DensityDpi = 480, Xdpi = 480f, Ydpi = 480f };
+        internal static readonly DisplayMetrics Phone = new DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 3f, ScaledDensity = 3f, Xdpi = 480f };
         public int WidthPixels { get; set; }
         public int HeightPixels { get; set; }
         public float Density { get; set; }
         public float ScaledDensity { get; set; }
-        public int DensityDpi { get; set; }
         public float Xdpi { get; set; }
-        public float Ydpi { get; set; }
         internal DisplayMetrics Copy() { var m = new DisplayMetrics(); m.SetTo(this); return m; }
-        public void SetTo(DisplayMetrics o) { WidthPixels = o.WidthPixels; HeightPixels = o.HeightPixels; Density = o.Density; ScaledDensity = o.ScaledDensity; DensityDpi = o.DensityDpi; Xdpi = o.Xdpi; Ydpi = o.Ydpi; }
+        public void SetTo(DisplayMetrics o) { WidthPixels = o.WidthPixels; HeightPixels = o.HeightPixels; Density = o.Density; ScaledDensity = o.ScaledDensity; Xdpi = o.Xdpi; }
     }
 
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
@@ -57,8 +55,5 @@ namespace Android.Util
         static int Write(string level, string tag, string msg) { Host.Host.AddLog(level + "/" + tag + ": " + msg); return 0; }
         public static int Debug(string tag, string msg) => Write("D", tag, msg);
         public static int Info(string tag, string msg) => Write("I", tag, msg);
-        public static int Warn(string tag, string msg) => Write("W", tag, msg);
-        public static int Error(string tag, string msg) => Write("E", tag, msg);
-        public static int Verbose(string tag, string msg) => Write("V", tag, msg);
     }
 }

@@ -31,7 +31,6 @@ namespace Android.Webkit
         internal string HostData;
         public void SetWebViewClient(WebViewClient client) => this.client = client;
         public void LoadUrl(string url) { Url = url; HostData = null; }
-        public void LoadData(string data, string mimeType, string encoding) { Url = "data:" + mimeType; HostData = data; }
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Url = baseUrl; HostData = data; }
         internal void HostTapLink(string url) { if (client == null || !client.ShouldOverrideUrlLoading(this, url)) LoadUrl(url); }
         // the visible text of the loaded page (tags dropped), or the loaded URL

@@ -28,13 +28,9 @@ namespace Android.Content.Res
         public Configuration Configuration => config;
         public string GetString(int id) => Android.Resource.FrameworkString(id) ?? ResTable.Value("string", id);
         public string GetString(int id, params Java.Lang.Object[] formatArgs) => Java.Lang.JavaFormat.Format(GetString(id), formatArgs);
-        public string[] GetStringArray(int id) => ResTable.Array(id);
         public Color GetColor(int id) => new Color(ResTable.Color(ResTable.Value("color", id)));
-        public Color GetColor(int id, Theme theme) => GetColor(id);
         public float GetDimension(int id) => ResTable.Dimension(ResTable.Value("dimen", id));
-        public int GetDimensionPixelSize(int id) => (int)Math.Round(GetDimension(id));
         public Drawable GetDrawable(int id) => ResTable.Name("color", id) != null ? new ColorDrawable(GetColor(id)) : (Drawable)new BitmapDrawable { ResourceId = id };
-        public Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
         public void UpdateConfiguration(Configuration config, DisplayMetrics dm)
         {
             if (config != null) { this.config.FontScale = config.FontScale; this.config.Orientation = config.Orientation; }
@@ -76,17 +72,7 @@ namespace Android.Content.Res
                 return x.X.Attributes().FirstOrDefault(a => string.Equals(a.Name.LocalName, name, StringComparison.OrdinalIgnoreCase) || string.Equals(a.Name.LocalName, lname, StringComparison.OrdinalIgnoreCase))?.Value;
             }).ToArray());
         }
-        public int Length() => values.Length;
-        public bool HasValue(int index) => values[index] != null;
         public string GetString(int index) => values[index] == null ? null : ResTable.Resolve(values[index]);
-        public Java.Lang.ICharSequence GetText(int index) => values[index] == null ? null : new Java.Lang.String(GetString(index));
-        public bool GetBoolean(int index, bool defValue) => values[index] == null ? defValue : bool.Parse(GetString(index));
-        public int GetInt(int index, int defValue) => values[index] == null ? defValue : int.Parse(GetString(index));
-        public int GetInteger(int index, int defValue) => GetInt(index, defValue);
-        public float GetDimension(int index, float defValue) => values[index] == null ? defValue : ResTable.Dimension(values[index]);
-        public int GetDimensionPixelSize(int index, int defValue) => values[index] == null ? defValue : (int)ResTable.Dimension(values[index]);
-        public Color GetColor(int index, int defValue) => new Color(values[index] == null ? defValue : ResTable.Color(values[index]));
-        public int GetResourceId(int index, int defValue) => values[index] == null ? defValue : ResTable.RefId(values[index]);
         public void Recycle() { }
     }
 }
