@@ -43,7 +43,8 @@ namespace Synonix.Device
             try { refused = Run(line.Trim()); }
             catch (BadCommand e) { refused = e.Message; }
             catch (Exception e) { Host.AddLog("E/AndroidRuntime: " + e); refused = "crash: " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim(); }
-            Idle = Host.WaitIdle();
+            // After a finger goes down the next command follows at once, as a drag does; a long press needs `wait` (500 ms).
+            Idle = Host.WaitIdle(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries) is { Length: > 2 } w && w[0] == "touch" && w[2] == "down" ? 50 : 500);
             return (refused == null ? "" : "! " + refused + "\n") + (Idle ? "" : "! not idle after the time limit\n") + Screen();
         }
 
@@ -58,7 +59,7 @@ namespace Synonix.Device
             float Flt(int i) => float.TryParse(Arg(i), NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : throw new BadCommand("not a number: " + Arg(i));
             switch (cmd)
             {
-                case "tap": return Host.Tap(Arg(0));
+                case "tap": return Host.Tap(Arg(0), a.Count > 1 ? Num(1) : 0);
                 case "type":
                     var text = a.Count > 0 ? rest.Substring(rest.IndexOf(a[0], StringComparison.Ordinal) + a[0].Length).TrimStart() : "";
                     if (text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"') text = text.Substring(1, text.Length - 2);
@@ -68,7 +69,7 @@ namespace Synonix.Device
                 case "menu": return Host.Menu(Arg(0));
                 case "dialog": return Arg(0) == "item" ? Host.DialogItem(Num(1)) : Host.DialogButton(Arg(0));
                 case "date": return Host.Date(DateTime.TryParseExact(Arg(0), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : throw new BadCommand("not a date: " + Arg(0)));
-                case "touch": return Host.Touch(Arg(0), Arg(1), Flt(2), Flt(3));
+                case "touch": return Host.Touch(Arg(0), Arg(1), Flt(2), Flt(3), a.Count > 4 ? new[] { Flt(4), Flt(5) } : null);
                 case "link": return Host.Link(Arg(0), Arg(1));
                 case "back": return Host.Back();
                 case "rotate": return Host.Rotate();
@@ -137,6 +138,7 @@ namespace Synonix.Device
                 o.Append("tabs:").Append(string.Concat(Enumerable.Range(0, ab.TabCount).Select(i => { var t = ab.GetTabAt(i); return " " + i + ":" + (t.CustomView != null ? Host.TextOf(t.CustomView) : t.Text) + (t == ab.SelectedTab ? "*" : ""); }))).Append('\n');
             var menu = Host.MenuItems;
             if (menu.Count > 0) o.Append("menu: ").Append(string.Join(" ", menu.Select(m => Host.NameOf(m.ItemId) ?? m.ItemId.ToString()))).Append('\n');
+            foreach (var m in menu) Tree(o, m.ActionView, 1); // action views (the live readings) under the menu line
             if (act != null) Tree(o, Host.Root, 0);
             foreach (var d in Host.Dialogs)
             {
@@ -177,8 +179,9 @@ namespace Synonix.Device
                 if (v is CompoundButton cb) line.Append(cb.Checked ? " [x]" : " [ ]");
                 if (!v.Enabled) line.Append(" disabled");
                 if (v is Spinner sp) line.Append(" selected ").Append(sp.SelectedItemPosition);
+                if (v is AntonKozyriatskyi.CircularProgressIndicatorLib.CircularProgressIndicator cp) line.Append(" progress ").Append(cp.ProgressText).Append('/').Append(N(cp.MaxProgress));
                 if (v is DatePicker dp) line.Append(" date ").Append(new DateTime(dp.Year, dp.Month + 1, dp.DayOfMonth).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-                if (v is Android.Webkit.WebView wv) line.Append(" url ").Append(Q(wv.Url));
+                if (v is Android.Webkit.WebView wv) { line.Append(" url ").Append(Q(wv.Url)); var page = Host.TextOf(wv); if (page != (wv.Url ?? "")) line.Append(" text ").Append(Q(page)); }
                 o.Append(line).Append('\n');
                 depth++;
             }

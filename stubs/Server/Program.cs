@@ -239,7 +239,7 @@ class Ctr
         double p = pricePerkWh ?? 0, p2 = secondaryPricePerkWh ?? 0, e = energyPerUnit, fi = feedInPerkWh;
         var S = new List<Def>();
         var X = new List<(string, Func<long, double>)>();
-        Func<long, double> H = House;
+        Func<long, double> H = solution == "PRODUCTION" ? Pv : House; // a producer's phases carry its production
         if (mode == "three")
             for (int i = 0; i < 3; i++)
             {
@@ -372,11 +372,12 @@ class Ctr
         var (defs, extras) = Model(mode);
         long first = First(now);
         var buckets = new List<(long s, long a, long b)>();
-        var l = Loc(Math.Max(from, first));
+        // Every day or month from the range's start (zero before the first measurement): the charts take item i as category i.
+        var l = Loc(to > first ? from : first);
         for (var cur = monthly ? new DateTime(l.Year, l.Month, 1) : l.Date; Ms(cur) < to && Ms(cur) < now; cur = monthly ? cur.AddMonths(1) : cur.AddDays(1))
         {
             long s = Ms(cur), a = Math.Max(Math.Max(s, from), first), b = Math.Min(Math.Min(Ms(monthly ? cur.AddMonths(1) : cur.AddDays(1)), to), now);
-            if (b > a) buckets.Add((s, a, b));
+            buckets.Add((s, a, Math.Max(a, b)));
         }
         var ex = extras.ToDictionary(x => x.Item1, x => buckets.Sum(k => Integrate(x.Item2, k.a, k.b)));
         return defs.Select(d =>

@@ -52,9 +52,8 @@ namespace Synonix.Droid
 		}
         public override int GetIncrement(DateTime selectedDate)
         {
-            // Whole days from the end of the current range to the chosen date, rounded up, so any
-            // part of a day counts as one step.
-            int increment = (int)Math.Ceiling((selectedDate - CalendarUtils.ConvertUnixTimeStamp(timeRange.to, false)).TotalDays);
+            // Whole days from the shown day to the chosen date.
+            int increment = (selectedDate.Date - CalendarUtils.ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime().Date).Days;
             return increment;
         }
         public override TimeRange.Scope GetScope()

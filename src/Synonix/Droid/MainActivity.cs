@@ -1768,16 +1768,16 @@ namespace Synonix.Droid
                     StartActivity(typeof(PrivacyActivity));
                     return true;
                 case Resource.Id.applianceList:
-                    FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, new ApplianceListFragment()).Commit();
+                    StartActivity(new Intent(this, typeof(FragmentHostActivity)).PutExtra("fragment", typeof(ApplianceListFragment).FullName));
                     return true;
                 case Resource.Id.trainAppliance:
-                    FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, new TrainApplianceFragment()).Commit();
+                    StartActivity(new Intent(this, typeof(FragmentHostActivity)).PutExtra("fragment", typeof(TrainApplianceFragment).FullName));
                     return true;
                 case Resource.Id.activityReview:
-                    FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, new ActivityFeedbackFragment()).Commit();
+                    StartActivity(new Intent(this, typeof(FragmentHostActivity)).PutExtra("fragment", typeof(ActivityFeedbackFragment).FullName));
                     return true;
                 case Resource.Id.facilityData:
-                    FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, new MetaFacilityFragment()).Commit();
+                    StartActivity(new Intent(this, typeof(FragmentHostActivity)).PutExtra("fragment", typeof(MetaFacilityFragment).FullName));
                     return true;
                 case Resource.Id.feedback:
                     StartActivity(typeof(FeedbackActivity));
@@ -1936,7 +1936,7 @@ namespace Synonix.Droid
                 appState.renderingChart = false;
 
                 //the following code section makes sure that the user doesn't get to visualize sensor data which does not exist.
-                long selectedDateInUnix = CalendarUtils.ToUnixTime(e.Date.ToLocalTime(), true);
+                long selectedDateInUnix = CalendarUtils.ToUnixTime(e.Date, true);
                 if (selectedDateInUnix < appState.GetSelectedContainer().firstMeasurementTime)
                 {
                     selectedDateInUnix = appState.GetSelectedContainer().firstMeasurementTime;
@@ -1949,7 +1949,7 @@ namespace Synonix.Droid
                 DateTime selectedDate = CalendarUtils.ConvertUnixTimeStamp(selectedDateInUnix, false).ToLocalTime();
                 DismissDialog(DATE_DIALOG_ID);
                 timeRange = currentChart.GetTimeRange();
-                DateTime fromSelectedLoweredDate = CalendarUtils.ConvertUnixTimeStamp(timeRange.to, false);
+                DateTime fromSelectedLoweredDate = CalendarUtils.ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime();
                 //if the date that has been selected is the same as that of the last selected date, the request to update the chart with a new timeRange and data will be discarded.
                 if (selectedDate.Day != fromSelectedLoweredDate.Day || selectedDate.Month != fromSelectedLoweredDate.Month ||
                     selectedDate.Year != fromSelectedLoweredDate.Year)

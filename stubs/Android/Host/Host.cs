@@ -28,9 +28,9 @@
 //                                       "com.google.firebase.MESSAGING_EVENT", "com.google.firebase.INSTANCE_ID_EVENT").
 //   Host.Log -> List<string>            the device log (Android.Util.Log, lock it to read); also <data>/logcat.txt. AddLog(line) adds.
 //   Commands (any thread; they run on the UI thread; each returns null when done, or the reason it was refused):
-//     Tap(id) · Type(id, text) · Submit(id) (EditorAction ImeAction.Done) · Pick(id, n) (spinner item, list row or
+//     Tap(id, nth = 0) (the nth view with that id) · Type(id, text) · Submit(id) (EditorAction ImeAction.Done) · Pick(id, n) (spinner item, list row or
 //     IPageable page) · Tab(n) · Menu(id) · DialogButton("positive"|"negative"|"neutral") · DialogItem(n) ·
-//     Date(DateTime) (sets the open date picker and confirms) · Touch(id, "down"|"move"|"up", x, y) (view-relative px) ·
+//     Date(DateTime) (sets the open date picker and confirms) · Touch(id, "down"|"move"|"up", x, y[, x2, y2]) (view-relative px; x2 y2: a second finger, down and lifted with the first) ·
 //     Link(id, url) · Back() · Rotate() · Launch(IDictionary<string,string> extras) (the launcher again, with extras).
 //   IPageable { int PageCount; void SetPage(int n); }  implemented by paging views (ViewPager).
 using System;
@@ -154,12 +154,15 @@ namespace Android.Host
             Android.Host.Events.Add("crash", e.GetType().FullName + ": " + e.Message);
         }
 
-        public static View Find(string idName)
+        public static View Find(string idName, int nth = 0)
         {
             var id = IdOf(idName);
             if (id == 0) return null;
             return Run(() =>
             {
+                // the nth view with that id (e.g. a button in list row nth), in tree order: topmost dialog, popups, Current
+                if (nth > 0) return Dialog.Open.AsEnumerable().Reverse().Select(d => d.Window.DecorView).Concat(PopupWindow.Shown.Select(p => p.ContentView))
+                    .Append(Current?.Window.DecorView).Where(r => r != null).SelectMany(r => r.Walk()).Where(v => v.Id == id).ElementAtOrDefault(nth);
                 for (int i = Dialog.Open.Count - 1; i >= 0; i--) { var v = Dialog.Open[i].Window.DecorView.FindViewById(id); if (v != null) return v; }
                 foreach (var p in PopupWindow.Shown) { var v = p.ContentView?.FindViewById(id); if (v != null) return v; }
                 return Current?.FindViewById(id);
@@ -193,20 +196,20 @@ namespace Android.Host
             App.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
 
         // --- commands ---
-        static string OnView(string id, Func<View, string> act) => Run(() =>
+        static string OnView(string id, Func<View, string> act, int nth = 0) => Run(() =>
         {
-            var v = Find(id);
+            var v = Find(id, nth);
             if (v == null) return "no view " + id;
             return act(v);
         });
 
-        public static string Tap(string id) => OnView(id, v =>
+        public static string Tap(string id, int nth = 0) => OnView(id, v =>
         {
             if (!v.IsShown) return "not visible: " + id;
             if (!v.Enabled) return "not enabled: " + id;
             v.PerformClick();
             return null;
-        });
+        }, nth);
 
         public static string Type(string id, string text) => OnView(id, v =>
         {
@@ -272,11 +275,20 @@ namespace Android.Host
             return null;
         });
 
-        public static string Touch(string id, string action, float x, float y) => OnView(id, v =>
+        public static string Touch(string id, string action, float x, float y, float[] second = null) => OnView(id, v =>
         {
             if (!v.IsShown) return "not visible: " + id;
             var act = action == "down" ? MotionEventActions.Down : action == "move" ? MotionEventActions.Move : action == "up" ? MotionEventActions.Up : MotionEventActions.Cancel;
-            v.DispatchTouchEvent(MotionEvent.Obtain(Java.Lang.JavaSystem.CurrentTimeMillis(), Java.Lang.JavaSystem.CurrentTimeMillis(), act, x, y, 0));
+            if (second != null && act != MotionEventActions.Move)
+            {
+                // Two fingers: the first one down, then the second; the second one up, then the first.
+                float[] xs = { x, second[0] }, ys = { y, second[1] };
+                if (act == MotionEventActions.Down) v.DispatchTouchEvent(MotionEvent.Obtain(act, new[] { x }, new[] { y }));
+                v.DispatchTouchEvent(MotionEvent.Obtain(act == MotionEventActions.Down ? MotionEventActions.Pointer2Down : MotionEventActions.Pointer2Up, xs, ys));
+                if (act != MotionEventActions.Up) return null;
+            }
+            v.DispatchTouchEvent(second != null && act == MotionEventActions.Move ? MotionEvent.Obtain(act, new[] { x, second[0] }, new[] { y, second[1] })
+                : MotionEvent.Obtain(Java.Lang.JavaSystem.CurrentTimeMillis(), Java.Lang.JavaSystem.CurrentTimeMillis(), act, x, y, 0));
             return null;
         });
 

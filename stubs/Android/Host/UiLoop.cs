@@ -25,7 +25,8 @@ namespace Android.Host
         public bool IsUiThread => Thread.CurrentThread == thread;
         public long Now => clock.ElapsedMilliseconds;
 
-        public bool Busy { get { lock (queue) return running || (queue.Count > 0 && queue[0].Due <= Now); } }
+        // Busy also while an async void method begun on this context (e.g. a chart's plot after Task.Run) has not ended.
+        public bool Busy { get { lock (queue) return running || Volatile.Read(ref Context.Operations) > 0 || (queue.Count > 0 && queue[0].Due <= Now); } }
 
         public void Post(Action a, long delayMs, object token)
         {
@@ -81,5 +82,8 @@ namespace Android.Host
             Host.Run(() => d(state));
         }
         public override SynchronizationContext CreateCopy() => this;
+        public int Operations;
+        public override void OperationStarted() => Interlocked.Increment(ref Operations);
+        public override void OperationCompleted() => Interlocked.Decrement(ref Operations);
     }
 }

@@ -111,6 +111,10 @@ namespace OxyPlot.Xamarin.Android
                     handled = ActualController.HandleTouchDelta(this, new OxyTouchEventArgs(current, previousTouchPoints ?? current));
                     previousTouchPoints = current;
                     return handled;
+                case MotionEventActions.Pointer2Down:
+                case MotionEventActions.Pointer2Up:
+                    previousTouchPoints = e.GetTouchPoints(Scale);
+                    return true;
                 case MotionEventActions.Up:
                     return ActualController.HandleTouchCompleted(this, e.ToTouchEventArgs(Scale));
             }

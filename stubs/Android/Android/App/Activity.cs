@@ -117,7 +117,7 @@ namespace Android.App
             var scheme = intent.Data?.Scheme ?? "";
             bool handled = intent.Action switch
             {
-                Intent.ActionView => scheme == "http" || scheme == "https" || scheme == "tel" || scheme == "mailto",
+                Intent.ActionView => scheme == "http" || scheme == "https" || scheme == "tel" || scheme == "mailto" || scheme == "market", // market: the Play Store app
                 Intent.ActionDial or Intent.ActionCall => scheme == "tel",
                 Intent.ActionSendto => scheme == "mailto" || scheme == "sms",
                 Intent.ActionSend => true,

@@ -44,6 +44,7 @@ namespace Android.App
         public virtual void Dismiss()
         {
             if (!Open.Remove(this)) return;
+            View.DropFocusIn(Window.DecorView);
             OnStop();
             DismissEvent?.Invoke(this, EventArgs.Empty);
         }

@@ -87,6 +87,8 @@ namespace Android.Views
             return true;
         }
         public void ClearFocus() { if (focused != this) return; focused = null; FocusChange?.Invoke(this, new FocusChangeEventArgs(false)); }
+        // a window that goes away takes its focus with it, without focus events (focus is per window on Android)
+        internal static void DropFocusIn(View root) { for (var v = focused; v != null; v = v.Parent as View) if (v == root) { focused = null; return; } }
 
         // --- click and touch ---
         EventHandler click;

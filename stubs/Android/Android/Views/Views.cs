@@ -92,19 +92,21 @@ namespace Android.Views
         }
     }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Mask = 255 }
+    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Pointer2Down = 261, Pointer2Up = 262, Mask = 255 }
 
     public sealed partial class MotionEvent : Java.Lang.Object
     {
-        float x, y;
+        float[] x, y;
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) =>
-            new MotionEvent { Action = action, x = x, y = y };
+            new MotionEvent { Action = action, x = new[] { x }, y = new[] { y } };
+        // Host: an event of several fingers (the device's two-finger touch).
+        internal static MotionEvent Obtain(MotionEventActions action, float[] x, float[] y) => new MotionEvent { Action = action, x = x, y = y };
         public MotionEventActions Action { get; set; }
-        public int PointerCount => 1;
-        public float GetX() => x;
-        public float GetY() => y;
-        public float GetX(int pointerIndex) => x;
-        public float GetY(int pointerIndex) => y;
+        public int PointerCount => x.Length;
+        public float GetX() => x[0];
+        public float GetY() => y[0];
+        public float GetX(int pointerIndex) => x[pointerIndex];
+        public float GetY(int pointerIndex) => y[pointerIndex];
         public void Recycle() { }
     }
 
@@ -195,7 +197,7 @@ namespace Android.Views
         }
     }
 
-    // A single finger never scales; the spans stay at zero.
+    // Two fingers scale: the second finger down begins, moves scale (spans are the fingers' distance), its lift ends.
     public partial class ScaleGestureDetector : Java.Lang.Object
     {
         public interface IOnScaleGestureListener : IJavaObject
@@ -204,11 +206,24 @@ namespace Android.Views
             bool OnScaleBegin(ScaleGestureDetector detector);
             void OnScaleEnd(ScaleGestureDetector detector);
         }
-        public ScaleGestureDetector(Context context, IOnScaleGestureListener listener) { }
-        public float CurrentSpan => 0f;
-        public float CurrentSpanX => 0f;
-        public float PreviousSpanX => 0f;
-        public bool OnTouchEvent(MotionEvent e) => false;
+        readonly IOnScaleGestureListener listener;
+        bool inProgress;
+        public ScaleGestureDetector(Context context, IOnScaleGestureListener listener) { this.listener = listener; }
+        public float CurrentSpan { get; private set; }
+        public float CurrentSpanX { get; private set; }
+        public float PreviousSpanX { get; private set; }
+        public bool OnTouchEvent(MotionEvent e)
+        {
+            if (e.PointerCount < 2) return false;
+            float dx = Math.Abs(e.GetX(1) - e.GetX(0)), dy = e.GetY(1) - e.GetY(0);
+            PreviousSpanX = e.Action == MotionEventActions.Move ? CurrentSpanX : dx;
+            CurrentSpanX = dx;
+            CurrentSpan = (float)Math.Sqrt(dx * dx + dy * dy);
+            if (e.Action == MotionEventActions.Pointer2Down) inProgress = listener.OnScaleBegin(this);
+            else if (e.Action == MotionEventActions.Move && inProgress) listener.OnScale(this);
+            else if (e.Action == MotionEventActions.Pointer2Up && inProgress) { inProgress = false; listener.OnScaleEnd(this); }
+            return true;
+        }
     }
 }
 

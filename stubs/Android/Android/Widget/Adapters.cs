@@ -115,7 +115,9 @@ namespace Android.Widget
         internal void HostItemClick(int n)
         {
             Layout();
-            PerformItemClick(GetChildAt(n) ?? RawAdapter.GetView(n, null, this), n, RawAdapter.GetItemId(n));
+            var row = GetChildAt(n) ?? RawAdapter.GetView(n, null, this);
+            if (row.HasOnClickListeners) row.PerformClick(); // a row with its own click listener takes the tap, as on Android
+            else PerformItemClick(row, n, RawAdapter.GetItemId(n));
         }
         internal void FireSelected(View v, int position)
         {
@@ -173,10 +175,12 @@ namespace Android.Widget
     {
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        // every row is made (no scrolling here); old rows are handed back as convertView
+        IAdapter rowsOf;
+        // every row is made (no scrolling here); old rows are handed back as convertView, unless the adapter changed (setAdapter clears the recycler)
         internal override void Layout()
         {
-            var old = Children.ToList();
+            var old = RawAdapter == rowsOf ? Children.ToList() : new List<View>();
+            rowsOf = RawAdapter;
             RemoveAllViews();
             for (int i = 0; i < Count; i++)
             {

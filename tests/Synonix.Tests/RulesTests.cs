@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using com.synonix.shared;
+using Xunit;
+using static com.synonix.shared.SynonixConstants;
+
+namespace Synonix.Tests
+{
+    public class RulesTests
+    {
+        static long Ms(DateTime local) => new DateTimeOffset(local).ToUnixTimeMilliseconds();
+
+        static GlobalState State(long first = 0, long last = long.MaxValue, Tariff tariff = null)
+        {
+            var state = GlobalState.GetInstance();
+            state.containers = new[] { new Container { id = "1001", measurementType = "ELECTRICITY", measurementInterval = 10000,
+                firstMeasurementTime = first, lastMeasurementTime = last, tariff = tariff } };
+            state.selectedContainerIndex = 0;
+            return state;
+        }
+
+        [Fact]
+        public void PowerSeriesAreResampledOntoAGridNoFinerThanTheMeterInterval()
+        {
+            var state = State();
+            ConsumptionSeries Series(string type, params (long t, long v)[] p) => new ConsumptionSeries { type = type,
+                values = p.Select((x, i) => new Value { time = x.t - (i > 0 ? p[i - 1].t : 0), value = x.v - (i > 0 ? p[i - 1].v : 0) }).ToList() };
+            state.rawDaySeries = DataProcessing.ProcessAllSeries(new[]
+                { Series("POWER", (-10000, 999), (0, 0), (20000, 400), (40000, 0), (60000, 999)), Series("ENERGY", (0, 5)) }, true);
+            state.dayPanOrZoom = false;
+            var utils = InterpolationUtils.GetInstance();
+            (utils.dataFrom, utils.dataTo, utils.measurementCount) = (0, 40000, 100);
+
+            var grid = new Interpolation().InterpolateConsumptionSeries(new List<ConsumptionSeries>(), 40, utils);
+
+            var points = Assert.Single(grid).valuesDecompressed;
+            Assert.Equal(new long[] { 0, 10000, 20000, 30000, 40000 }, points.Select(v => v.x));
+            Assert.Equal(new long[] { 0, 200, 400, 200, 0 }, points.Select(v => v.y));
+            Assert.Equal(10000, state.dayMeasurementInterval);
+        }
+
+        [Theory]
+        [InlineData(SelectedTimeSpan.DAY, 8.7, 0.3)] // over February 2024's 29 days
+        [InlineData(SelectedTimeSpan.MONTH, 8.7, 8.7)]
+        [InlineData(SelectedTimeSpan.YEAR, 8.7, 104.4)]
+        [InlineData(SelectedTimeSpan.MONTH, null, 8.0)]
+        public void TotalsGetTheBasePriceOfTheirPeriodAndThePhasesSum(SelectedTimeSpan span, double? monthly, double basePrice)
+        {
+            State(tariff: monthly == null ? null : new Tariff(monthly, 0.3, null)).selectedTimeSpan = span;
+            IList<ConsumptionSeries> series = new List<ConsumptionSeries> { new ConsumptionSeries(), new ConsumptionSeries { extras =
+                new Dictionary<string, double> { ["totalConsumptionPhase1"] = 1, ["totalConsumptionPhase2"] = 2, ["totalConsumptionPhase3"] = 4 } } };
+
+            var totals = DataProcessing.GetTotalEnergyAndCost(ref series, new DateTime(2024, 2, 10));
+
+            Assert.Equal(basePrice, totals["basePrice"], 9);
+            Assert.Equal(7, totals["totalConsumption"]);
+            Assert.Equal(monthly == null, totals.ContainsKey("tariffIsNull"));
+        }
+
+        // The container measured from 10 January to 20 March 2024 (local midnights); a period only touching an end is outside.
+        [Theory]
+        [InlineData(TimeRange.Scope.Day, "2024-03-18", 1, "2024-03-19")]
+        [InlineData(TimeRange.Scope.Day, "2024-03-19", 1, "2024-03-19")]
+        [InlineData(TimeRange.Scope.Day, "2024-01-10", -1, "2024-01-10")]
+        [InlineData(TimeRange.Scope.Month, "2024-01-01", 2, "2024-03-01")]
+        [InlineData(TimeRange.Scope.Month, "2024-01-01", -1, "2024-01-01")]
+        [InlineData(TimeRange.Scope.Year, "2024-01-01", 1, "2024-01-01")]
+        public void StepsStayWithinTheMeasurements(TimeRange.Scope scope, string from, int step, string expected)
+        {
+            State(Ms(new DateTime(2024, 1, 10)), Ms(new DateTime(2024, 3, 20)));
+            TimeRange Range(string day) => CalendarUtils.GetTimeRange(Ms(DateTime.Parse(day, CultureInfo.InvariantCulture)), scope);
+
+            var moved = CalendarUtils.AddToScope(Range(from), scope, step);
+
+            Assert.Equal((Range(expected).from, Range(expected).to), (moved.from, moved.to));
+        }
+
+        [Fact]
+        public void LiveLoopPollsUntilPausedAndStartsAfreshAfterInvalidation()
+        {
+            TestServer.EnsureStarted();
+            var state = State();
+            (state.userId, state.password, state.apiToken, state.sleepTime) = (Uri.EscapeDataString("demo@demo.example"), "demo", "", 300);
+            state.lastDataTS = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - 60000;
+            var url = URL + API_PATH + "getLast?containerId=1001";
+            FetchData.GetAsync(url, _ => { }).Wait(); // logs in, so that each poll is quick
+            int calls = 0;
+            int After(int ms) { Thread.Sleep(ms); return Volatile.Read(ref calls); }
+            Action<JsonResponseMeasurements> count = _ => Interlocked.Increment(ref calls);
+            var old = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new PoolContext());
+            try
+            {
+                var loop = LiveCycleLoop.createNewCycle(url);
+                loop.registerCallBack(count);
+                Assert.InRange(After(1500), 3, 6);
+                Assert.Same(loop, LiveCycleLoop.createNewCycle(url)); // the same URL keeps the running loop, without its callbacks
+                loop.registerCallBack(count);
+
+                loop.pause();
+                var paused = After(800);
+                Assert.Equal(paused, After(800));
+                loop.resume();
+                Assert.InRange(After(1500) - paused, 3, 6);
+
+                loop.invalidateLiveCycle();
+                Assert.Null(LiveCycleLoop.getCurrentCycle());
+                Assert.NotSame(loop, LiveCycleLoop.createNewCycle(url));
+            }
+            finally
+            {
+                LiveCycleLoop.getCurrentCycle()?.invalidateLiveCycle();
+                SynchronizationContext.SetSynchronizationContext(old);
+            }
+        }
+
+        // Runs posted work on the thread pool with itself as the current context, as the UI thread's context does for the loop.
+        sealed class PoolContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) =>
+                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); d(state); SetSynchronizationContext(null); });
+        }
+    }
+}
