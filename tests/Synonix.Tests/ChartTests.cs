@@ -57,7 +57,9 @@ namespace Synonix.Tests
             };
             for (int i = 0; i < cases.Length; i++)
             {
-                string s = i == 0 ? moved : Phone.Do("pick Container " + i);
+                // One poll after the pick, so that a reading of the last container still in flight is not the last one.
+                if (i > 0) Phone.Do("pick Container " + i);
+                string s = i == 0 ? moved : Phone.Do("wait 5500");
                 var last = cases[i].series.Select(t => Last(s, t)).OrderBy(p => -Math.Abs(p.y)).ToList();
                 Assert.Equal(cases[i].format(Math.Abs(last[0].y)), Text(s, cases[i].view));
 

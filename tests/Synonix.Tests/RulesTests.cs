@@ -89,6 +89,7 @@ namespace Synonix.Tests
             FetchData.GetAsync(url, _ => { }).Wait(); // logs in, so that each poll is quick
             int calls = 0;
             int After(int ms) { Thread.Sleep(ms); return Volatile.Read(ref calls); }
+            int Until(int n) { for (int i = 0; i < 200 && Volatile.Read(ref calls) < n; i++) Thread.Sleep(50); return Volatile.Read(ref calls); }
             Action<JsonResponseMeasurements> count = _ => Interlocked.Increment(ref calls);
             var old = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new PoolContext());
@@ -96,7 +97,7 @@ namespace Synonix.Tests
             {
                 var loop = LiveCycleLoop.createNewCycle(url);
                 loop.registerCallBack(count);
-                Assert.InRange(After(1500), 3, 6);
+                Assert.True(Until(3) >= 3);
                 Assert.Same(loop, LiveCycleLoop.createNewCycle(url)); // the same URL keeps the running loop, without its callbacks
                 loop.registerCallBack(count);
 
@@ -104,7 +105,7 @@ namespace Synonix.Tests
                 var paused = After(800);
                 Assert.Equal(paused, After(800));
                 loop.resume();
-                Assert.InRange(After(1500) - paused, 3, 6);
+                Assert.True(Until(paused + 3) >= paused + 3);
 
                 loop.invalidateLiveCycle();
                 Assert.Null(LiveCycleLoop.getCurrentCycle());

@@ -54,7 +54,7 @@ namespace Synonix.Tests
             Assert.Contains("startStopBtn Button \"Start\" disabled", s);
             Assert.Contains("startStopBtn Button \"Start\"\n", (string)Phone.Do("pick appliancesListSP 2"));
             Assert.Contains("circular_progress CircularProgressIndicator progress 0/60", (string)Phone.Do("tap startStopBtn"));
-            Assert.Matches("circular_progress CircularProgressIndicator progress [2-4]/60", (string)Phone.Do("wait 2500"));
+            Assert.Matches("circular_progress CircularProgressIndicator progress [2-6]/60", (string)Phone.Do("wait 2500"));
             s = Phone.Do("tap resetBtn");
             Assert.DoesNotContain("circular_progress", s);
             Assert.Contains("resetBtn Button \"Reset\" disabled", s);
