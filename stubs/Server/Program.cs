@@ -111,7 +111,9 @@ class Store(string path)
         return ep switch
         {
             "getContainer" => Ok(c.Json(now)),
-            "getLast" or "getThreePhaseLast" => Ok(c.Power(mode, Math.Max(L("since", now), now - 86400000) + 1, now + 1, c.measurementInterval, now)),
+            // No data yet (an offline meter): no result, as the app expects.
+            "getLast" or "getThreePhaseLast" => Ok(c.Power(mode, Math.Max(L("since", now), now - 86400000) + 1, now + 1, c.measurementInterval, now) is var last
+                && JArray.FromObject(last).Any(x => x["values"].HasValues) ? last : null),
             "getConsumption" or "getThreePhaseConsumption" or "getDisaggregatedEnergy" =>
                 Ok(c.Energy(mode, L("from", 0), L("to", 0), Q("frequency") == "MONTHLY", now)),
             "getActivities" => Ok(c.Activities(L("from", 0), L("to", 0), now)),
@@ -321,14 +323,18 @@ class Ctr
         return (S, X);
     }
 
-    // Midpoint sum over [a, b) in steps of at most 5 minutes: kW gives kWh, €/h gives €, m³/h gives m³.
+    // Midpoint sum over [a, b) on the fixed grid of 2-minute cells, finer than the profiles' wiggle (a cell cut by a or b
+    // taken at its part's midpoint), so a total only grows as b moves on and matches the readings: kW gives kWh, €/h gives €, m³/h gives m³.
     static double Integrate(Func<long, double> f, long a, long b)
     {
-        if (f == null || b <= a) return 0;
-        long n = Math.Max(1, (b - a + 299999) / 300000);
-        double dt = (b - a) / (double)n, s = 0;
-        for (long i = 0; i < n; i++) s += f(a + (long)((i + 0.5) * dt));
-        return s * dt / 3.6e6;
+        const long step = 120000;
+        double s = 0;
+        for (long c = a, e; f != null && c < b; c = e)
+        {
+            e = Math.Min((c / step + 1) * step, b);
+            s += f((c + e) / 2) * (e - c);
+        }
+        return s / 3.6e6;
     }
 
     // Delta encoding as DataProcessing.ProcessSeries decodes it: the first entry absolute, each later one the difference

@@ -76,6 +76,7 @@ namespace Synonix.Tests
             foreach (var c in new[] { "tap nextButton", "type etUserID anna.berg@example.org", "type etPasswort Sonne2024", "tap buttonLogIn" }) Phone.Do(c);
 
             string s = Phone.Do("pick Container 1");
+            Assert.Equal("", Text(s, "tv_live_consumption")); // no reading of its own, none left from the last container
 
             var last = (long)Result("getContainer?containerId=2002", "anna.berg@example.org", "Sonne2024")["lastMeasurementTime"];
             Assert.Contains("noDataTV TextView \"No data received since\\n" + DateTimeOffset.FromUnixTimeMilliseconds(last).LocalDateTime.ToString("d"), s);
@@ -96,7 +97,7 @@ namespace Synonix.Tests
 
             s = Phone.Do("tap tv_first_reading_cost");
             var basePrice = (double)Result("getContainer?containerId=1001")["tariff_monthlyBasePrice"] / DateTime.DaysInMonth(day.Year, day.Month);
-            var cost = Math.Round(basePrice, 2) + Math.Round(Extra(q, "consumptionCost"), 2) + " € ";
+            var cost = Math.Round(Math.Round(basePrice, 2) + Math.Round(Extra(q, "consumptionCost"), 2), 2) + " € ";
             Assert.Equal(cost, Text(s, "tv_first_reading"));
             Assert.Contains("tv_tool_tip TextView \"From grid\\n" + cost, (string)Phone.Do("tap tv_first_reading"));
             Assert.EndsWith(" kWh ", Text(Phone.Do("tap tv_first_reading_unit"), "tv_first_reading"));
@@ -113,6 +114,13 @@ namespace Synonix.Tests
             // The year runs on while the test asks, so its total differs a little by then.
             var total = Extra("getConsumption?containerId=1001&frequency=MONTHLY" + Span(year, year.AddYears(1)), "totalConsumption");
             Assert.InRange(double.Parse(Text(s, "tv_first_reading").Replace(" kWh ", "")), total * 0.99, total * 1.01);
+
+            // A water meter's total is in m³ as the server sums it.
+            Phone.Do("pick Container 2");
+            Phone.Do("tab 2");
+            s = Phone.Do("tap pastButton");
+            q = "getConsumption?containerId=1003&frequency=DAILY" + Span(MonthsBack(1), MonthsBack(0));
+            Assert.Equal(Math.Round(Extra(q, "totalWaterConsumption"), 2) + " m³ ", Text(s, "tv_first_reading"));
         }
 
         [Fact]

@@ -118,6 +118,14 @@ namespace Synonix.Tests
 
             Assert.Contains("LinearAxis Left 0 .. ", (string)Phone.Do("menu absoluteScale"));
             Assert.Contains("LinearAxis Left " + relative + " .. ", (string)Phone.Do("menu absoluteScale"));
+
+            // The menu follows the tab; a hydro plant's readings (~40 kW) get a relative axis just below them too.
+            Assert.DoesNotContain(" absoluteScale ", (string)Phone.Do("tab 2"));
+            Phone.Do("pick Container 6");
+            screen = Phone.Do("tab 1");
+            Assert.Contains(" absoluteScale ", screen);
+            var first = Num(Find(screen, "AreaSeries \"Hydro power\" \\d+ points \\([^,]+, ([0-9.]+)\\)"));
+            Assert.InRange(Num(Find(screen, "LinearAxis Left ([0-9.]+) \\.\\. ")), first / 2, first);
         }
     }
 }

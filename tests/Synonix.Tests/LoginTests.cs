@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Synonix.Tests
@@ -75,7 +77,13 @@ namespace Synonix.Tests
 
             Assert.StartsWith("== MainActivity", screen);
             Assert.Contains("7: \"Quartier Sonnenhof\"", screen);
+            var rows = Regex.Matches(screen, "\n +\\d+: (\".*\")").Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(rows.Count, rows.Distinct().Count()); // each container by its own name
             Assert.StartsWith("== LogIn", Restart());
+
+            // Another edition sends its own demo password.
+            StartAs("de.dratafen.energiecockpit");
+            Assert.Contains(rows[7], (string)Phone.Do("tap buttonDemo"));
         }
 
         // data.json: de.vellario.jalmefen 2.5.0 (MINOR), de.zalterio.mobile 3.0.0 (MAJOR); the app is 2.4.0.

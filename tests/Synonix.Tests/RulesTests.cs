@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
+using Android.Widget;
 using com.synonix.shared;
+using Synonix.Droid;
 using Xunit;
 using static com.synonix.shared.SynonixConstants;
 
@@ -76,6 +79,22 @@ namespace Synonix.Tests
             var moved = CalendarUtils.AddToScope(Range(from), scope, step);
 
             Assert.Equal((Range(expected).from, Range(expected).to), (moved.from, moved.to));
+        }
+
+        // The day's cost adds the base price and the consumption cost, each rounded, and prints the sum to their digits.
+        [Fact]
+        public void CostTotalIsPrintedToItsPartsDigits()
+        {
+            var state = State();
+            (state.userGroup, state.showThreePhase) = (new SynonixUserGroup(), false);
+            DayChartUtils.dayChartUtils = (DayChartUtils)RuntimeHelpers.GetUninitializedObject(typeof(DayChartUtils)); // no range tooltip
+            var refs = LiveAndCostViewRefs.getInstance();
+            refs.unitsButton = refs.costButton = refs.totalTV1 = refs.totalTV2 = refs.totalTV3 = refs.timeTV = refs.rSTV1 = refs.rSTV2 = refs.rSTV3 = new TextView(null);
+            (refs.colorString, refs.currencyString) = ("#008739", "€");
+
+            new StandardContainerViews().UpdateCostInfo(new Dictionary<string, double> { ["basePrice"] = 0.32, ["consumptionCost"] = 5.24 });
+
+            Assert.Equal("5.56 € ", refs.totalTV1.Text);
         }
 
         [Fact]

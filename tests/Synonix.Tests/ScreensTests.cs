@@ -45,6 +45,8 @@ namespace Synonix.Tests
             s = Phone.Do("tap AddApplianceBtn");
             Assert.Contains("inputLabel EditText \"\" hint \"Label\"", s);
             Assert.Contains("spCategory Spinner selected 0", s);
+            foreach (var c in new[] { "type inputBrand Bosch", "type inputLabel Heater", "type inputModel M1", "pick spCategory 18", "pick spYearOfPurchase 3", "tap saveApplianceDetailsBtn", "back" }) Phone.Do(c);
+            Assert.Matches(Row(8, "Heater"), (string)Phone.Do("tap applianceDetailsExitBtn"));
         }
 
         [Fact]
@@ -74,12 +76,13 @@ namespace Synonix.Tests
         {
             string s = Open("activityReview");
             Assert.Contains("0: \"06:30 - 07:00 Boiler ✎\"", s);
-            var row = Regex.Match(s, "(\\d+): \"12:00 - 12:45 Backofen ✎\"");
+            var row = Regex.Match(s, "(\\d+): \"12:00 - 12:45 Backoven ✎\"");
             Assert.True(row.Success, s);
             s = Phone.Do("tap awesomeEditButton " + row.Groups[1].Value);
             Assert.Contains("editTextBED2 EditText \"12:00\"", s);
             Assert.Contains("editTextED4 EditText \"12:45\"", s);
             Assert.Contains("9: \"Washing machine\"", s);
+            Assert.Matches("spinnerActivityED Spinner selected 3\n *0: \"[^\"]*\"\n *1: \"Elon's car\"\n *2: \"Microwave\"\n *3: \"Backoven\"", s); // the activity's appliance
             Assert.DoesNotContain("-- dialog", (string)Phone.Do("tap awesomeCloseButtonActivity"));
             Assert.StartsWith("== MainActivity", (string)Phone.Do("tap exitBtnFB2"));
         }
@@ -106,6 +109,7 @@ namespace Synonix.Tests
                 Assert.Contains(m, (string)Phone.Do("tap " + b));
                 Assert.DoesNotContain("-- dialog", (string)Phone.Do("back"));
             }
+            Assert.StartsWith("== MainActivity", (string)Phone.Do("back"));
         }
 
         [Fact]

@@ -79,6 +79,13 @@ namespace Synonix.Tests
             for (int i = 0; i < 3; i++) Assert.Equal((double)extras["totalConsumptionPhase" + (i + 1)], Number(screen, views[i]), 2);
             screen = Phone.Do("tap tv_first_reading_cost");
             for (int i = 0; i < 3; i++) Assert.Equal((double)extras["totalCostPhase" + (i + 1)], Number(screen, views[i]), 2);
+
+            // A gas meter's energy segment reads the power it plots, in W.
+            Phone.Do("tab 0");
+            Phone.Do("pick Container 1");
+            screen = Phone.Do("wait 5500");
+            var plotted = Regex.Match(screen, "AreaSeries \"Consumption\" .* \\.\\. \\([^,]+, ([\\d.]+)\\)").Groups[1].Value;
+            Assert.Equal(Math.Round(double.Parse(plotted, CultureInfo.InvariantCulture)) + " W", Text(screen, "tv_live_consumption"));
         }
 
         [Fact]

@@ -174,7 +174,7 @@ namespace Synonix.Droid
         }
 
         /// <summary>
-        /// Opens the details dialog for a brand-new appliance rather than one from the list.
+        /// Opens the details dialog for a brand-new appliance, added to the end of the list.
         /// </summary>
         void AddApplianceBtnClicked (object sender, EventArgs e)
         {
@@ -183,8 +183,11 @@ namespace Synonix.Droid
             // shows up straight away.
             applianceListAdapter.NotifyDataSetChanged();
             Android.App.FragmentTransaction transaction = Activity.FragmentManager.BeginTransaction();
-            // The blank ApplianceDetails carries the category "GHOST2" as its starting value.
-            ApplianceDetailsFragment fragment = new ApplianceDetailsFragment(Activity.BaseContext, new ApplianceDetails() { category = new ApplianceCategory("GHOST2") });
+            // The blank ApplianceDetails carries the category "GHOST2" as its starting value; it is
+            // the one added to the list, so that a saved appliance shows up there.
+            var appliance = new ApplianceDetails() { category = new ApplianceCategory("GHOST2") };
+            appliances.Add(appliance);
+            ApplianceDetailsFragment fragment = new ApplianceDetailsFragment(Activity.BaseContext, appliance);
             fragment.Show(transaction, "Dialog Fragment");
 
         }

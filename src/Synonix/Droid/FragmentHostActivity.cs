@@ -18,5 +18,11 @@ namespace Synonix.Droid
             base.OnCreate(savedInstanceState);
             FragmentManager.BeginTransaction().Replace(Android.Resource.Id.Content, (Fragment)Activator.CreateInstance(Type.GetType(Intent.Extras.GetString("fragment")))).Commit();
         }
+
+        // MainActivity keeps no history, so back starts it again, as the screens' exit buttons do.
+        public override void OnBackPressed()
+        {
+            StartActivity(typeof(MainActivity));
+        }
     }
 }

@@ -273,9 +273,10 @@ namespace Synonix.Droid
                 {
                     // Totals outside a range include the fixed base price on top of consumption
                     // cost. A selected range shows consumption cost only. Here the base price is
-                    // always rounded to 2 places, not to costSignificantDigits.
-                    tv1.Text = (Math.Round(basePrice, 2) +
-                                          Math.Round(totalEnergiesAndCosts["consumptionCost"], costSignificantDigits))
+                    // always rounded to 2 places, not to costSignificantDigits; the sum is rounded
+                    // to the parts' digits.
+                    tv1.Text = Math.Round(Math.Round(basePrice, 2) +
+                                          Math.Round(totalEnergiesAndCosts["consumptionCost"], costSignificantDigits), costSignificantDigits)
                                           + " " + liveAndCostViewRefs.currencyString + " ";
                 }
                 else
@@ -649,8 +650,8 @@ namespace Synonix.Droid
                 {
                     // Unlike the bidirectional view, the base price here is rounded to the savings
                     // precision, not to a fixed 2 places.
-                    tv1.Text = (Math.Round(basePrice, costSignificantDigits) +
-                                          Math.Round(totalEnergiesAndCosts["consumptionCost"], costSignificantDigits))
+                    tv1.Text = Math.Round(Math.Round(basePrice, costSignificantDigits) +
+                                          Math.Round(totalEnergiesAndCosts["consumptionCost"], costSignificantDigits), costSignificantDigits)
                                           + " " + liveAndCostViewRefs.currencyString + " ";
                 }
                 else
@@ -660,9 +661,9 @@ namespace Synonix.Droid
                 }
 
                 // Earnings are the sum of the feed reward and the self-consumption reward, each
-                // rounded first.
-                tv2.Text = (Math.Round(totalEnergiesAndCosts["feedReward"], costSignificantDigits)
-                                      + Math.Round(totalEnergiesAndCosts["selfConsumptionReward"], costSignificantDigits))
+                // rounded first, and the sum to the same digits.
+                tv2.Text = Math.Round(Math.Round(totalEnergiesAndCosts["feedReward"], costSignificantDigits)
+                                      + Math.Round(totalEnergiesAndCosts["selfConsumptionReward"], costSignificantDigits), costSignificantDigits)
                                       + " " + liveAndCostViewRefs.currencyString + " ";
 
                 tv3.Text = Math.Round(totalEnergiesAndCosts["savings"], costSignificantDigits)

@@ -410,6 +410,8 @@ namespace Synonix.Droid
                 e.FragmentTransaction.Add(Resource.Id.fragmentContainer, fragmentObj);
                 currentChart.UpdateTimeRange();
                 UpdateDateView();
+                // The menu's items depend on the time span (absolute scale on live and day only).
+                InvalidateOptionsMenu();
                 // When a different container than the last loaded one is selected, the container
                 // and live data are fetched again. Otherwise only the chart is redrawn for the new
                 // time span.

@@ -315,8 +315,8 @@ namespace Synonix.Droid
                 {
                     tv2.Visibility = ViewStates.Gone;
                     // The single total is base price plus grid and producer cost, each rounded
-                    // first.
-                    tv1.Text = ((System.Math.Round(basePrice, costSignificantDigits) + System.Math.Round((totalEnergiesAndCosts["consumptionCost"] + totalEnergiesAndCosts["consumptionCostFromProducers"]), costSignificantDigits)))
+                    // first, and the sum to the same digits.
+                    tv1.Text = System.Math.Round(System.Math.Round(basePrice, costSignificantDigits) + System.Math.Round((totalEnergiesAndCosts["consumptionCost"] + totalEnergiesAndCosts["consumptionCostFromProducers"]), costSignificantDigits), costSignificantDigits)
                             + " " + liveAndCostViewRefs.currencyString + " ";
                 }
                 else

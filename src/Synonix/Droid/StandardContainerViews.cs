@@ -63,7 +63,7 @@ namespace Synonix.Droid
         public override void CalculateLiveReadings(IList<List<DataPoint>> dataPointsPerSeries, IList<ConsumptionSeries> consumptionSeries)
         {
             // Gas and water meters without three-phase mode show flow in m³/h with no scaling and
-            // one decimal. With three-phase on, the last VOLUME_FLOW series sets the value.
+            // one decimal. With three-phase on, the last POWER series, as the chart plots it in W, sets the value.
             if (appState.GetSelectedContainer().measurementType.Equals("ELECTRICITY") == false)
             {
                 if (appState.showThreePhase == false)
@@ -78,12 +78,12 @@ namespace Synonix.Droid
                 {
                     foreach (ConsumptionSeries cs in consumptionSeries)
                     {
-                        // Every VOLUME_FLOW series overwrites the house value, so the last one in
+                        // Every POWER series overwrites the house value, so the last one in
                         // the list wins.
-                        if (cs.type.Equals("VOLUME_FLOW"))
+                        if (cs.type.Equals("POWER"))
                         {
-                            SetLiveUnitsAndScaleFactor(cs.valuesDecompressed[cs.valuesDecompressed.Count - 1].y);
-                            containerLiveData.house = (float?)Math.Round(cs.valuesDecompressed[cs.valuesDecompressed.Count - 1].y * Math.Pow(10, liveScaleFactor));
+                            SetLiveUnitsAndScaleFactor(cs.valuesDecompressed[cs.valuesDecompressed.Count - 1].y * Math.Pow(10, -3));
+                            containerLiveData.house = (float?)Math.Round(cs.valuesDecompressed[cs.valuesDecompressed.Count - 1].y * Math.Pow(10, -3 + liveScaleFactor));
                         }
                     }
                 }
@@ -294,8 +294,8 @@ namespace Synonix.Droid
                 if(!isRange)
                 {
                     // Each part is rounded separately before adding, so the sum can differ
-                    // slightly from rounding the exact total.
-                    tv1.Text = (Math.Round(basePrice, costSignificantDigits) + Math.Round(totalEnergiesAndCosts["consumptionCost"], costSignificantDigits)).ToString() + " " + liveAndCostViewRefs.currencyString + " ";
+                    // slightly from rounding the exact total; the sum is rounded to the parts' digits.
+                    tv1.Text = Math.Round(Math.Round(basePrice, costSignificantDigits) + Math.Round(totalEnergiesAndCosts["consumptionCost"], costSignificantDigits), costSignificantDigits).ToString() + " " + liveAndCostViewRefs.currencyString + " ";
                 }
                 else
                 {
@@ -332,9 +332,8 @@ namespace Synonix.Droid
                     else if (appState.GetSelectedContainer().measurementType.Equals("WATER"))
                     {
                         significantDigits = NumberOfSignificantDigits(totalEnergiesAndCosts["totalWaterConsumption"]);
-                        // Water is always scaled by 10^-1. Example: 123 becomes 12.3 before
-                        // rounding.
-                        consumptionScaleFactor = -1;
+                        // Water totals are already in m³, so they are not scaled.
+                        consumptionScaleFactor = 0;
                         roundedValue = Math.Round(totalEnergiesAndCosts["totalWaterConsumption"] * Math.Pow(10, consumptionScaleFactor), significantDigits);
 
                     }

@@ -202,9 +202,9 @@ namespace Synonix.Droid
 
                 if (!isRange)
                 {
-                    liveAndCostViewRefs.totalTV1.Text = ((Math.Round(basePrice, costSignificantDigits) +
+                    liveAndCostViewRefs.totalTV1.Text = Math.Round((Math.Round(basePrice, costSignificantDigits) +
                                                                 Math.Round(totalEnergiesAndCosts["consumptionCostMain"], costSignificantDigits)) +
-                                                          Math.Round(totalEnergiesAndCosts["consumptionCostSecondary"], 2)).ToString() + " " + liveAndCostViewRefs.currencyString + " ";
+                                                          Math.Round(totalEnergiesAndCosts["consumptionCostSecondary"], 2), costSignificantDigits).ToString() + " " + liveAndCostViewRefs.currencyString + " ";
                 }
                 else
                 {

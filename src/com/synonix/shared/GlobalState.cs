@@ -60,9 +60,9 @@ namespace com.synonix.shared
         public double valueWindowTo;
         public double yMax;
         /// <summary>
-        /// 9999 is the starting minimum, so the first smaller value replaces it.
+        /// Infinity is the starting minimum, so the first value replaces it.
         /// </summary>
-        public double yMin = 9999;
+        public double yMin = double.PositiveInfinity;
 
         private GlobalState() { }
 
@@ -83,7 +83,7 @@ namespace com.synonix.shared
             selectedContainerIndex = 0;
             selectedTimeSpan = SelectedTimeSpan.LIVE;
             yMax = 0;
-            yMin = 9999;
+            yMin = double.PositiveInfinity;
             rawDaySeries = null;
             liveSeries =  null;
             androidActivityCount = 0;
@@ -114,13 +114,13 @@ namespace com.synonix.shared
         {
             // we need to call these method because the y limits do not get changed if you insert a new value
             // if the current value is lower than the current minimum or higher than the current maximum but not both.
-            yMin = 9999;
+            yMin = double.PositiveInfinity;
             yMax = 0;
         }
 
         /// <summary>
-        /// Because of the else, one value can only move one limit. The first value after a reset,
-        /// if it is below 9999, sets yMin but not yMax.
+        /// Because of the else, one value can only move one limit. The first value after a reset
+        /// sets yMin but not yMax.
         /// </summary>
         public void UpdateYLimits(double value)
         {
