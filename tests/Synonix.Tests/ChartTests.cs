@@ -63,9 +63,10 @@ namespace Synonix.Tests
                 var last = cases[i].series.Select(t => Last(s, t)).OrderBy(p => -Math.Abs(p.y)).ToList();
                 Assert.Equal(cases[i].format(Math.Abs(last[0].y)), Text(s, cases[i].view));
 
-                // The plotted point is one of the server's readings in that minute.
+                // The plotted point is one of the server's readings in that minute (or at the next full minute, which the
+                // screen's time, truncated from the plot's floating-point time, may show as the minute before).
                 var from = Ms(last[0].t);
-                var server = JsonConvert.DeserializeObject<JsonResponseMeasurements>(Api($"getPower?containerId={1001 + i}&from={from}&to={from + 60000}&interval=5000"));
+                var server = JsonConvert.DeserializeObject<JsonResponseMeasurements>(Api($"getPower?containerId={1001 + i}&from={from}&to={from + 60001}&interval=5000"));
                 Assert.Contains(server.result.SelectMany(x => DataProcessing.ProcessSeries(x).valuesDecompressed), v => Math.Abs(Math.Abs(v.y / 1000.0) - Math.Abs(last[0].y)) < 0.0006);
             }
         }
