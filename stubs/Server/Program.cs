@@ -111,9 +111,7 @@ class Store(string path)
         return ep switch
         {
             "getContainer" => Ok(c.Json(now)),
-            // No data yet (an offline meter): no result, as the app expects.
-            "getLast" or "getThreePhaseLast" => Ok(c.Power(mode, Math.Max(L("since", now), now - 86400000) + 1, now + 1, c.measurementInterval, now) is var last
-                && JArray.FromObject(last).Any(x => x["values"].HasValues) ? last : null),
+            "getLast" or "getThreePhaseLast" => Ok(c.Power(mode, Math.Max(L("since", now), now - 86400000) + 1, now + 1, c.measurementInterval, now, last: true)),
             "getConsumption" or "getThreePhaseConsumption" or "getDisaggregatedEnergy" =>
                 Ok(c.Energy(mode, L("from", 0), L("to", 0), Q("frequency") == "MONTHLY", now)),
             "getActivities" => Ok(c.Activities(L("from", 0), L("to", 0), now)),
@@ -327,9 +325,10 @@ class Ctr
     // taken at its part's midpoint), so a total only grows as b moves on and matches the readings: kW gives kWh, €/h gives €, m³/h gives m³.
     static double Integrate(Func<long, double> f, long a, long b)
     {
+        if (f == null) return 0;
         const long step = 120000;
         double s = 0;
-        for (long c = a, e; f != null && c < b; c = e)
+        for (long c = a, e; c < b; c = e)
         {
             e = Math.Min((c / step + 1) * step, b);
             s += f((c + e) / 2) * (e - c);
@@ -358,7 +357,8 @@ class Ctr
     };
 
     // Readings at the interval's multiples in [from, to), none before the first measurement or after now; POWER in mW, VOLUME_FLOW in l/h.
-    public List<object> Power(string mode, long from, long to, long interval, long now)
+    // last: a window without readings (none new yet, or an offline meter) gives no result at all, as the app expects of getLast.
+    public List<object> Power(string mode, long from, long to, long interval, long now, bool last = false)
     {
         now = Upto(now);
         var (defs, extras) = Model(mode);
@@ -366,6 +366,7 @@ class Ctr
         interval = Math.Max(Math.Max(interval, 1), (b - a) / 20000 + 1);
         var ts = new List<long>();
         for (long t = (a + interval - 1) / interval * interval; t < b; t += interval) ts.Add(t);
+        if (last && ts.Count == 0) return null;
         var ex = extras.ToDictionary(x => x.Item1, x => Integrate(x.Item2, a, Math.Min(to, now)));
         return defs.Select(d => Series(d, d.type, Encode(ts.Select(t => (t, (long)Math.Round(d.val(t) * (d.type == "POWER" ? 1e6 : 1e3)), 0L, 0.0, 0.0))),
             Integrate(d.val, a, Math.Min(to, now)), Integrate(d.cost, a, Math.Min(to, now)), ex, d.rate == null ? null : ts.Select(d.rate).ToArray())).ToList();
