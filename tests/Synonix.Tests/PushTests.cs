@@ -26,7 +26,9 @@ namespace Synonix.Tests
             Assert.Contains("notificationMessage TextView \"Wohnung Berg Wohnung Berg consumed > 3000 W\"", (string)Phone.Do(power + "5000"));
             Phone.Do("tap ok_button");
             Assert.DoesNotContain("notificationMessage", (string)Phone.Do(power + "5800")); // the same message within a second
-            Phone.Do("push uuid=u-2 title=\"PV-Anlage Berg\" body=\"PV-Anlage Berg is offline\" startTime=1717239600000 endTime=1717239600000 google.sent_time=7000");
+            const string offline = "push uuid=u-2 title=\"PV-Anlage Berg\" body=\"PV-Anlage Berg is offline\" startTime=1717239600000 endTime=1717239600000 google.sent_time=";
+            Phone.Do(offline + "7000");
+            Phone.Do(offline + "7500"); // a data-only repeat within a second is dropped too: the list below holds it once
 
             string screen = Phone.Do("tap show_button");
             Assert.Contains("notification_title TextView \"PV-Anlage Berg is offline\"", screen);

@@ -43,6 +43,51 @@ namespace Synonix.Tests
             Assert.Equal(new long[] { 0, 10000, 20000, 30000, 40000 }, points.Select(v => v.x));
             Assert.Equal(new long[] { 0, 200, 400, 200, 0 }, points.Select(v => v.y));
             Assert.Equal(10000, state.dayMeasurementInterval);
+
+            // Panned or zoomed under a minute: the list is filled anew with the raw points inside the window.
+            state.dayPanOrZoom = true;
+            (utils.dataFrom, utils.dataTo) = (0, 20000);
+            var raw = new Interpolation().InterpolateConsumptionSeries(grid, 20, utils);
+            Assert.Equal(new long[] { 0, 20000 }, Assert.Single(raw).valuesDecompressed.Select(v => v.x));
+        }
+
+        [Fact]
+        public void YLimitsTakeTheFirstValueAsMinimumAndMaximum()
+        {
+            var state = GlobalState.GetInstance();
+            state.ResetYLimits();
+
+            state.UpdateYLimits(5);
+            state.UpdateYLimits(3);
+
+            Assert.Equal((3.0, 5.0), (state.yMin, state.yMax));
+        }
+
+        [Fact]
+        public void ChartAnalyticsNameTheSummaryShown()
+        {
+            var state = State();
+            (state.selectedTab, state.selectedTimeSpan, state.showUsage) = (SelectedTab.CUMULATIVE, SelectedTimeSpan.DAY, true);
+
+            Assert.Equal("Units", new ChartAnalytics().AddChartDetails(new Dictionary<string, string>())["UsageSummaryType"]);
+        }
+
+        // A PV range without an own-consumption series, and a gas meter's poll without new points of its first series.
+        [Fact]
+        public void TotalsAndLiveReadingsHoldWhenASeriesIsMissing()
+        {
+            var state = State();
+            state.showThreePhase = false;
+            DayChartUtils.dayChartUtils = (DayChartUtils)RuntimeHelpers.GetUninitializedObject(typeof(DayChartUtils));
+            IList<ConsumptionSeries> series = new List<ConsumptionSeries> { new ConsumptionSeries { seriesType = "CONSUMPTION", valuesDecompressed = new List<Value>() },
+                new ConsumptionSeries { seriesType = "FEED", valuesDecompressed = new List<Value>() } };
+
+            Assert.Equal(0, new PhotoVoltaicContainerViews().CalculateTotalEnergyAndCost(ref series)["totalSelfConsumption"]);
+
+            state.containers[0].measurementType = "GAS";
+            LiveDataFields.getInstance().house = 1.5f;
+            new StandardContainerViews().CalculateLiveReadings(new List<List<OxyPlot.DataPoint>> { new List<OxyPlot.DataPoint>() }, series);
+            Assert.Equal(1.5f, LiveDataFields.getInstance().house);
         }
 
         [Theory]
@@ -128,6 +173,7 @@ namespace Synonix.Tests
 
                 loop.invalidateLiveCycle();
                 Assert.Null(LiveCycleLoop.getCurrentCycle());
+                Assert.True(loop.wait(-1).Wait(2000)); // a response later than the sleep time: no wait, not an endless one
                 Assert.NotSame(loop, LiveCycleLoop.createNewCycle(url));
             }
             finally

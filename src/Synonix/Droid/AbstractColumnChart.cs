@@ -271,7 +271,7 @@ namespace Synonix.Droid
 
             // The index is checked against the first series only, so every series is assumed to
             // hold the same number of items.
-            if (index >= 0 && index < ((ColumnSeries) plotModel.Series[0]).Items.Count)
+            if (index >= 0 && plotModel.Series.Count > 0 && index < ((ColumnSeries) plotModel.Series[0]).Items.Count)
             {
                 foreach (ColumnSeries series in plotModel.Series)
                 {

@@ -157,6 +157,11 @@ namespace Synonix.Droid
                 liveAndCostViewRefs.rSTV1.Text = liveAndCostViewRefs.noInfoString;
                 return true;
             }
+            if (totalEnergiesAndCosts.ContainsKey("feedReward") &&
+                appState.GetSelectedContainer().solution.Equals("PRODUCTION"))
+            {
+                return false;
+            }
             if (totalEnergiesAndCosts.ContainsKey("tariffIsNull"))
             {
                 liveAndCostViewRefs.rSTV3.Visibility = ViewStates.Gone;
@@ -181,7 +186,8 @@ namespace Synonix.Droid
                 liveAndCostViewRefs.rSTV1.Hint = liveAndCostViewRefs.update_grid_tariffString;
                 return true;
             }
-            if (totalEnergiesAndCosts.ContainsKey("pvInfoIsNull"))
+            if (totalEnergiesAndCosts.ContainsKey("pvInfoIsNull") &&
+                !totalEnergiesAndCosts.ContainsKey("feedReward"))
             {
                 liveAndCostViewRefs.rSTV3.Visibility = ViewStates.Gone;
                 liveAndCostViewRefs.rSTV2.Visibility = ViewStates.Gone;
@@ -442,9 +448,9 @@ namespace Synonix.Droid
         private void SetCostText(TextView tv1, TextView tv2, TextView tv3,
             Dictionary<string, double> totalEnergiesAndCosts)
         {
-            tv1.Text = Math.Round(totalEnergiesAndCosts["totalCostPhase1"], 2) + " €";
-            tv2.Text = Math.Round(totalEnergiesAndCosts["totalCostPhase2"], 2) + " €";
-            tv3.Text = Math.Round(totalEnergiesAndCosts["totalCostPhase3"], 2) + " €";
+            tv1.Text = Math.Round(totalEnergiesAndCosts["totalCostPhase1"], 2) + " " + liveAndCostViewRefs.currencyString;
+            tv2.Text = Math.Round(totalEnergiesAndCosts["totalCostPhase2"], 2) + " " + liveAndCostViewRefs.currencyString;
+            tv3.Text = Math.Round(totalEnergiesAndCosts["totalCostPhase3"], 2) + " " + liveAndCostViewRefs.currencyString;
         }
 
         /// <summary>
@@ -508,11 +514,11 @@ namespace Synonix.Droid
             {
                 maxValue = value1.Value;
             }
-            if (value2 != null && Math.Abs(value2.Value) > maxValue)
+            if (value2 != null && Math.Abs(value2.Value) > Math.Abs(maxValue))
             {
                 maxValue = value2.Value;
             }
-            if (value3 != null && Math.Abs(value3.Value) > maxValue)
+            if (value3 != null && Math.Abs(value3.Value) > Math.Abs(maxValue))
             {
                 maxValue = value3.Value;
             }

@@ -139,13 +139,13 @@ namespace Synonix.Droid
         public OxyColor GetOxyColor(string hexValue)
         {
             string v = hexValue.Replace("#", "");
-            int r = Convert.ToInt32(String.Format("{0}{0}", v.Substring(0, 2)), 16)/255;
+            int r = Convert.ToInt32(String.Format("{0}{0}", v.Substring(0, 2)), 16)/257;
             r = LimitColor(r);
 
-            int g = Convert.ToInt32(String.Format("{0}{0}", v.Substring(2, 2)), 16)/255;
+            int g = Convert.ToInt32(String.Format("{0}{0}", v.Substring(2, 2)), 16)/257;
             g = LimitColor(g);
 
-            int b = Convert.ToInt32(String.Format("{0}{0}", v.Substring(4, 2)), 16)/255;
+            int b = Convert.ToInt32(String.Format("{0}{0}", v.Substring(4, 2)), 16)/257;
             b = LimitColor(b);
 
             return OxyColor.FromRgb((byte)r, (byte)g, (byte)b);
@@ -368,9 +368,8 @@ namespace Synonix.Droid
             {
                 yAxis.Minimum = yMin;
             }
-            // With a negative yMax the padding moves the maximum further down. For example, -100
-            // becomes -102.
-            yAxis.Maximum = yMax + (yMax * 2) / 100;
+            // A negative yMax is padded upwards too. For example, -100 becomes -98.
+            yAxis.Maximum = yMax + (Math.Abs(yMax) * 2) / 100;
             // Axis.Zoom does nothing while zooming is disabled, so it is switched on only for this
             // call. It is switched off again afterwards so touch gestures cannot rescale the
             // y-axis.

@@ -150,7 +150,7 @@ namespace Synonix.Droid
 			MetadataAdapter spinnerArrayAdapter = new MetadataAdapter (Activity, Android.Resource.Layout.SimpleDropDownItem1Line,
 				categories);
 			category.Adapter = spinnerArrayAdapter;
-			if (appliance.category != null && !appliance.category.Equals (categories)) {
+			if (appliance.category != null && categories.Contains (appliance.category.category)) {
 				categorySet = true;
 				prevCategoryIdx = categories.IndexOf (appliance.category.category);
 				category.SetSelection (prevCategoryIdx);

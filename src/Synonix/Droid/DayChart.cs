@@ -300,7 +300,7 @@ namespace Synonix.Droid
 						plotView.InvalidatePlot(false);
                     }
                     else{
-                        Console.WriteLine("zoom in limit exceeded = " + trmax.Subtract(trmin).Seconds);
+                        Console.WriteLine("zoom in limit exceeded = " + trmax.Subtract(trmin).TotalSeconds);
                         }
 				}
 			}

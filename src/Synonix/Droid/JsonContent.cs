@@ -595,7 +595,6 @@ namespace Synonix.Droid
                     else if (cSeries.seriesType.Equals("OWN_CONSUMPTION"))
                     {
                         selfConsumption = DataProcessing.RectangleEnergyAndCost(cSeries, -1);
-                        totalEnergiesAndCosts.Add("totalSelfConsumption", selfConsumption);
                     }
                 }
                 else
@@ -621,6 +620,7 @@ namespace Synonix.Droid
             // The consumption and feed series include self-consumed energy, so self-consumption is
             // subtracted here. If the OWN_CONSUMPTION series is absent, selfConsumption stays 0
             // and the raw totals are kept.
+            totalEnergiesAndCosts.Add("totalSelfConsumption", selfConsumption);
             totalEnergiesAndCosts.Add("totalConsumption", consumption - selfConsumption);
             totalEnergiesAndCosts.Add("totalFeed", feed - selfConsumption);
 

@@ -163,11 +163,9 @@ namespace Synonix.Droid
                 FetchData.GetAsync(SynonixConstants.URL + SynonixConstants.API_PATH +
                     "getAvailableUpdate?applicationId=" + appState.userGroup.GetAndroidAppId() + "&platform=ANDROID&version=" + versionName, (response) =>
                 {
-                    // Deserialization runs outside the try, so a malformed response throws before
-                    // any handler here can catch it.
-                    UpdateMode updateMode = Newtonsoft.Json.JsonConvert.DeserializeObject<UpdateMode>(response);
                     try
                     {
+                        UpdateMode updateMode = Newtonsoft.Json.JsonConvert.DeserializeObject<UpdateMode>(response);
                         // Any WebException raised from Validate is shown as the retryable version
                         // dialog; every other exception is only logged and leaves the progress
                         // layout on screen.

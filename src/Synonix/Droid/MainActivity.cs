@@ -2120,7 +2120,7 @@ namespace Synonix.Droid
                 ISharedPreferences prefs = GetSharedPreferences("LogIn.preferences", FileCreationMode.Private);
                 ISharedPreferencesEditor editor = prefs.Edit();
                 // store the variables in the App state
-                editor.PutInt("SpinnerIndex", mSelectedIndex);
+                editor.PutInt("SpinnerIndex", appState.selectedContainerIndex);
                 editor.PutInt("SelectedTimeSpan", (int)appState.selectedTimeSpan);
                 editor.PutInt("SelectedSegment", (int)appState.selectedTab);
                 if (!appState.selectedTimeSpan.Equals(SynonixConstants.SelectedTimeSpan.LIVE))

@@ -39,8 +39,7 @@ namespace Synonix.Droid
 		LinearLayout buildingTypeLayout, businessTypeLayout, noOfRoomsLayout, noOfPeopleLayout, buildingAreaLayout, hotWaterLayout, efficiencyClassLayout, previousYearLayout;
 
 		/// <summary>
-		/// A field, not a local: every OnCreateView call adds the two entries again, so recreating
-		/// the view grows the list.
+		/// A field, not a local: every OnCreateView call clears it and adds the two entries again.
 		/// </summary>
 		IList<string> businessTypes = new List<string>();
 
@@ -83,9 +82,8 @@ namespace Synonix.Droid
 			efficiencyClassLayout = view.FindViewById<LinearLayout>(Resource.Id.editEfficiencySpinnerLayout);
 			previousYearLayout = view.FindViewById<LinearLayout>(Resource.Id.editPrevYearConsumptionLayout);
 
-			// This passes the area layout's params, not its own, so both layouts share one params
-			// object. AdjustLayoutHeight returns its input unchanged.
-			buildingTypeLayout.LayoutParameters = AdjustLayoutHeight(buildingAreaLayout.LayoutParameters);
+			// AdjustLayoutHeight returns the params it is given, so each layout keeps its own.
+			buildingTypeLayout.LayoutParameters = AdjustLayoutHeight(buildingTypeLayout.LayoutParameters);
 			businessTypeLayout.LayoutParameters = AdjustLayoutHeight(businessTypeLayout.LayoutParameters);
 			buildingAreaLayout.LayoutParameters = AdjustLayoutHeight(buildingAreaLayout.LayoutParameters);
 			hotWaterLayout.LayoutParameters = AdjustLayoutHeight(hotWaterLayout.LayoutParameters);
@@ -106,6 +104,7 @@ namespace Synonix.Droid
 			facilityType.ItemSelected += FacilityTypeSelected;
 
 			//Business Type Spinner
+			businessTypes.Clear();
 			businessTypes.Add(optionalString);
 			businessTypes.Add(Resources.GetString(Resource.String.privateCompanyId));
 			businessType.Adapter = new MetadataAdapter(Activity, Android.Resource.Layout.SimpleSpinnerDropDownItem, businessTypes);
@@ -116,9 +115,8 @@ namespace Synonix.Droid
 			string energy_consumptions = Resources.GetString(Resource.String.energyConsumptionId);
 			string bis = Resources.GetString(Resource.String.belowId);
 			string toKey = Resources.GetString(Resource.String.toKeyId);
-			// The leading space gives "50  kWh/(m²a)" with two spaces in the A–H entries, while A+
-			// has one.
-			string energy_consump_unit = " kWh/(m²a)";
+			// One space before the unit in every entry, as in A+: "50 kWh/(m²a)".
+			string energy_consump_unit = "kWh/(m²a)";
 
 			// No ItemSelected handler is attached, so a choice here changes nothing else on the
 			// form.
@@ -141,7 +139,7 @@ namespace Synonix.Droid
 				"E " + set + " 130 " + toKey + " " + energy_consumptions + " 160 " + energy_consump_unit,
 				"F " + set + " 160 " + toKey + " " + energy_consumptions + " 200 " + energy_consump_unit,
 				"G " + set + " 200 " + toKey + " " + energy_consumptions + " 250 " + energy_consump_unit,
-				"H " + set + bis + " 250 " + energy_consump_unit
+				"H " + set + " " + bis + " 250 " + energy_consump_unit
 			};
 
 			energyPerformance.Adapter = new MetadataAdapter(Activity, Android.Resource.Layout.SimpleSpinnerDropDownItem, energyPerformances);

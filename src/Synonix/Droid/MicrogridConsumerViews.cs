@@ -71,8 +71,8 @@ namespace Synonix.Droid
 
                 
                 // Producer share of the live draw in percent. For example, 0.6 produced against
-                // 1.2 used gives 50. A house value of zero divides by zero.
-                int production = (int)System.Math.Round(greenEnergyProduced / containerLiveData.house.Value * 100);
+                // 1.2 used gives 50. A house value of zero gives 100 while anything is produced, else 0.
+                int production = containerLiveData.house.Value == 0 ? (greenEnergyProduced > 0 ? 100 : 0) : (int)System.Math.Round(greenEnergyProduced / containerLiveData.house.Value * 100);
                 // Capped at 100 so the grid share never goes negative when production exceeds the
                 // draw.
                 production = System.Math.Min(production, 100);

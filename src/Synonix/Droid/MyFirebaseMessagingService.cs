@@ -62,6 +62,10 @@ namespace Synonix.Droid
                 payload.TryAdd("title", title);
                 payload.TryAdd("body", body);
             }
+            // The texts stored with the last notification come from the payload, so the repeat
+            // check compares the payload's texts.
+            payload.TryGetValue("title", out title);
+            payload.TryGetValue("body", out body);
 
             // only accept 1 notification
             SynonixPushNotification lastNotification = appState.lastReceivedNotification;

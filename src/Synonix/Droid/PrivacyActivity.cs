@@ -170,15 +170,12 @@ namespace Synonix.Droid
 				html = footerElements?.termsAndConditionsPageMarkup;
 			}
 
-			// A null page shows the localized error text. The style wrapper is assigned back to
-			// the field, so each repeated failure wraps it again.
+			// A null page shows the localized error text in the style wrapper.
 			if (html == null)
 			{
-				htmlErrorText = AddStyleToHtmlString(htmlErrorText);
-
 				// The asset base URL lets the bundled font in the style wrapper load from local
 				// assets.
-				webView.LoadDataWithBaseURL("file:///android_asset/fonts", htmlErrorText, "text/html", "UTF-8", null);
+				webView.LoadDataWithBaseURL("file:///android_asset/fonts", AddStyleToHtmlString(htmlErrorText), "text/html", "UTF-8", null);
 				return;
 			}
 

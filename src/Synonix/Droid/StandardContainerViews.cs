@@ -70,9 +70,9 @@ namespace Synonix.Droid
                 {
                     liveUnits = "m³/h";
                     liveScaleFactor = 0;
-                    // There is no count check here, unlike the electricity branch; an empty first
-                    // series throws.
-                    containerLiveData.house = (float?)(Math.Round(dataPointsPerSeries[0][dataPointsPerSeries[0].Count - 1].Y * Math.Pow(10, liveScaleFactor), 1));
+                    // As in the electricity branch, a first series without new points keeps the last value.
+                    if (dataPointsPerSeries[0].Count > 0)
+                        containerLiveData.house = (float?)(Math.Round(dataPointsPerSeries[0][dataPointsPerSeries[0].Count - 1].Y * Math.Pow(10, liveScaleFactor), 1));
                 }
                 else
                 {
@@ -323,8 +323,8 @@ namespace Synonix.Droid
                     // Since Gas is a volume flow type, we display consumption as cubic meters
                     if (appState.GetSelectedContainer().measurementType.Equals("GAS"))
                     {
-                        // Gas uses whatever consumptionScaleFactor was left from an earlier call,
-                        // because it is not set on this path.
+                        // Gas totals are already in m³, so they are not scaled.
+                        consumptionScaleFactor = 0;
                         significantDigits = NumberOfSignificantDigits(totalEnergiesAndCosts["totalGasConsumption"]);
                         roundedValue = Math.Round(totalEnergiesAndCosts["totalGasConsumption"] * Math.Pow(10, consumptionScaleFactor), significantDigits);
 

@@ -112,7 +112,7 @@ namespace Synonix.Droid
             SetCostText(liveAndCostViewRefs.totalTV1, null, totalEnergiesAndCosts, false);
 
             liveAndCostViewRefs.totalTV1.Hint = liveAndCostViewRefs.base_priceString + " = " + Math.Round(basePrice, costSignificantDigits).ToString() + " " + liveAndCostViewRefs.currencyString + "\n" +
-                                                liveAndCostViewRefs.secondary_consumptionString + " = " + Math.Round(totalEnergiesAndCosts["consumptionCostSecondary"], costSignificantDigits).ToString() + " €\n" +
+                                                liveAndCostViewRefs.secondary_consumptionString + " = " + Math.Round(totalEnergiesAndCosts["consumptionCostSecondary"], costSignificantDigits).ToString() + " " + liveAndCostViewRefs.currencyString + "\n" +
                                                 liveAndCostViewRefs.main_consumptionString + " = " + Math.Round(totalEnergiesAndCosts["consumptionCostMain"], costSignificantDigits).ToString() + " " + liveAndCostViewRefs.currencyString;
           
             // Set range Text with principal colors

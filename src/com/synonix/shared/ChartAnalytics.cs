@@ -20,7 +20,7 @@ public class ChartAnalytics
         // The units-or-cost summary is recorded only outside the live and disaggregation views.
         if(!appState.selectedTimeSpan.Equals(SynonixConstants.SelectedTimeSpan.LIVE) && !appState.selectedTab.Equals(SynonixConstants.SelectedTab.DISAGGREGATION))
         {
-            chartAnalytics.Add("UsageSummaryType", appState.showUsage? "Cost" : "Units");
+            chartAnalytics.Add("UsageSummaryType", appState.showUsage? "Units" : "Cost");
         }
         
         return chartAnalytics;

@@ -68,7 +68,7 @@ namespace com.synonix.shared
                 Console.WriteLine(e.StackTrace);
                 callback("{status:\"error\", reason:\"Web Exception\"}");
             } catch (Exception e) {
-                callback("{status:\"error\", reason:\"" + e.Message + "\"}");
+                callback("{status:\"error\", reason:" + JsonConvert.ToString(e.Message) + "}");
             }
         }
     }

@@ -119,15 +119,16 @@ namespace com.synonix.shared
         }
 
         /// <summary>
-        /// Because of the else, one value can only move one limit. The first value after a reset
-        /// sets yMin but not yMax.
+        /// One value can move both limits: the first value after a reset sets yMin, and yMax too
+        /// when it is above 0.
         /// </summary>
         public void UpdateYLimits(double value)
         {
             if (value < yMin)
             {
                 yMin = value;
-            } else if (value > yMax)
+            }
+            if (value > yMax)
             {
                 yMax = value;
             }

@@ -13,19 +13,18 @@ namespace com.synonix.shared
         /// <summary>
         /// Resamples every raw day series onto an even grid from dataFrom, with a step of axisSpan
         /// seconds divided by measurementCount, but never finer than the container interval. When
-        /// axisSpan is under 60 during pan or zoom, the raw series are used instead.
+        /// axisSpan is under 60 during pan or zoom, the raw points inside the data window are used instead.
         /// </summary>
         public IList<ConsumptionSeries> InterpolateConsumptionSeries(IList<ConsumptionSeries> interpolatedSeriesList, float axisSpan, InterpolationUtils interpolationUtils) 
         {
-            
+            // The list passed in is reused and filled again, so callers keep the same instance.
+            interpolatedSeriesList.Clear();
+
             if (axisSpan <60 && appState.dayPanOrZoom)
             {
                 interpolatedSeriesList = CopyConsumptionSeriesList(appState.rawDaySeries, interpolatedSeriesList, interpolationUtils);
                 return interpolatedSeriesList;
             }
-
-            // The list passed in is reused and filled again, so callers keep the same instance.
-            interpolatedSeriesList.Clear();
 
             // Example: an axisSpan of 3600 s with 120 points gives a 30000 ms step, raised to the
             // container interval if that is larger.
@@ -110,17 +109,17 @@ namespace com.synonix.shared
         {
             foreach (var series in source)
             {
+                var newSeries = new ConsumptionSeries();
+                newSeries.valuesDecompressed = new List<Value>();
+                newSeries = SetSeriesProperties(series, newSeries);
                 for (int i = 0; i < series.valuesDecompressed.Count; i++)
                 {
-                    var newSeries = new ConsumptionSeries();
-                    newSeries.valuesDecompressed = new List<Value>();
-                    newSeries = SetSeriesProperties(series, newSeries);
                     if (series.valuesDecompressed[i].x >= interpolationUtils.dataFrom && series.valuesDecompressed[i].x <= interpolationUtils.dataTo)
                     {
                         newSeries.valuesDecompressed.Add(series.valuesDecompressed[i]);
                     }
                 }
-                destination.Add(series);
+                destination.Add(newSeries);
             }
             return destination;
         }

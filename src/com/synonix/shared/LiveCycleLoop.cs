@@ -112,10 +112,11 @@ namespace com.synonix.shared
 
         public Task wait(int millisec)
         {
-            // Sleeps on a thread-pool thread, blocking it for the whole delay.
+            // Sleeps on a thread-pool thread, blocking it for the whole delay. A late response gives
+            // a negative delay, which is no wait (-1 would be an endless sleep).
             return Task.Factory.StartNew(() =>
                     {
-                        System.Threading.Thread.Sleep(millisec);
+                        System.Threading.Thread.Sleep(Math.Max(0, millisec));
                     });
         }
 
@@ -137,7 +138,10 @@ namespace com.synonix.shared
 
         public void registerCallBack(Action<JsonResponseMeasurements> callback)
         {
-            callbacks.Add (callback);
+            lock (callbacks)
+            {
+                callbacks.Add (callback);
+            }
         }
 
         public void invokeCallBacks(JsonResponseMeasurements data)
@@ -215,14 +219,15 @@ namespace com.synonix.shared
                         consumptionGrid = null;
 	                    
 	                    // Last series over first: 3.0 against a total of 4 gives 75, capped at
-	                    // 100, and production gets the remaining 25.
+	                    // 100, and production gets the remaining 25. A total of 0 gives 100 while
+	                    // the last series reads above 0, else 0.
 	                    double currentConsumption = (consumptionSeries[consumptionSeries.Count - 1].valuesDecompressed[consumptionSeries[consumptionSeries.Count - 1].valuesDecompressed.Count - 1].y)/Math.Pow(10,3);
                         double tempCost = 0;
 					    // producersCostPerKWh is indexed with the last index of
 					    // valuesDecompressed, so it must be at least as long.
 					    tempCost = consumptionSeries[consumptionSeries.Count - 1].producersCostPerKWh[consumptionSeries[consumptionSeries.Count - 1].valuesDecompressed.Count - 1];
                         
-                        int percentageOwnProduction = (int)Math.Round((currentConsumption / (float)consumptionEgrid * 100));
+                        int percentageOwnProduction = consumptionEgrid == 0 ? (currentConsumption > 0 ? 100 : 0) : (int)Math.Round((currentConsumption / (float)consumptionEgrid * 100));
                         percentageOwnProduction = percentageOwnProduction > 100 ? 100 : percentageOwnProduction;
                         production = 100 - percentageOwnProduction;
                         

@@ -108,6 +108,7 @@ namespace com.synonix.shared
                 // Both spellings map to the same fixed colour, since incoming keys are matched
                 // exactly.
                 case "CONSUMPTION_UNKONWN_PHASE":
+                case "CONSUMPTION_UNKNOWN_PHASE":
                     return "#34495E";
                 case "CONSUMPTION_UNKNOWN_PHASE_OUT":
                     return "#34495E";
