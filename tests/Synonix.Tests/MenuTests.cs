@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -76,7 +77,9 @@ namespace Synonix.Tests
             Assert.Contains("tabs: 0:Imprint* 1:Privacy policy 2:Terms and conditions", screen);
             Assert.Contains("text \"Impressum Synonix GmbH", screen);
             Assert.Contains("act=android.intent.action.CALL dat=tel:+49301234567", (string)Phone.Do("link webViewPrivacy tel:+49301234567"));
-            Assert.Contains("act=android.intent.action.SEND dat=mailto:info@synonix.example", (string)Phone.Do("link webViewPrivacy mailto:info@synonix.example"));
+            screen = Phone.Do("link webViewPrivacy mailto:info@synonix.example?subject=Hallo");
+            Assert.Contains("act=android.intent.action.SEND dat=mailto:info@synonix.example", screen);
+            Assert.Contains("android.intent.extra.EMAIL=[info@synonix.example]", screen);
             Assert.Contains("text \"Datenschutzerklärung", (string)Phone.Do("tab 1"));
             Assert.Contains("text \"Nutzungsbedingungen", (string)Phone.Do("tab 2"));
             Assert.StartsWith("== MainActivity", (string)Phone.Do("tap exitBtnPrivacy"));
@@ -88,9 +91,8 @@ namespace Synonix.Tests
             Assert.DoesNotContain(DeviceId, State());
         }
 
-        // A failed getFooterElements still gives the three tabs, the first with the load-error text.
-        [Fact]
-        public void FailedFooterLoadShowsTheErrorText()
+        // The app against a proxy of the test server that gives its own answer where answer(path) is not null.
+        void WithProxy(Func<string, string> answer, Action run)
         {
             var port = new TcpListener(IPAddress.Loopback, 0);
             port.Start();
@@ -106,7 +108,7 @@ namespace Synonix.Tests
                 {
                     var c = await proxy.GetContextAsync();
                     var path = c.Request.RawUrl;
-                    var body = path.Contains("getFooterElements") ? "{status:\"error\", reason:\"Server down\"}" : await http.GetStringAsync(TestServer.Url + path);
+                    var body = answer(path) ?? await http.GetStringAsync(TestServer.Url + path);
                     c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(body));
                     c.Response.Close();
                 }
@@ -115,13 +117,45 @@ namespace Synonix.Tests
             try // the app reads SYNONIX_URL at its first request
             {
                 Restart();
+                run();
+            }
+            finally { Environment.SetEnvironmentVariable("SYNONIX_URL", TestServer.Url); }
+        }
+
+        const string ServerDown = "{status:\"error\", reason:\"Server down\"}";
+
+        // A failed getFooterElements still gives the three tabs, the first with the load-error text.
+        [Fact]
+        public void FailedFooterLoadShowsTheErrorText()
+        {
+            WithProxy(path => path.Contains("getFooterElements") ? ServerDown : null, () =>
+            {
                 Phone.Do("tap nextButton");
                 Phone.Do("tap buttonDemo");
                 string screen = Phone.Do("menu priceInformation");
                 Assert.Contains("tabs: 0:Imprint* 1:Privacy policy 2:Terms and conditions", screen);
                 Assert.Contains("text \"The page could not be loaded.\"", screen);
-            }
-            finally { Environment.SetEnvironmentVariable("SYNONIX_URL", TestServer.Url); }
+            });
+        }
+
+        // A rejected deregistration at sign-out is sent again three times, not endlessly.
+        [Fact]
+        public void RejectedDeregistrationAtSignOutIsResentThreeTimes()
+        {
+            int sent = 0;
+            WithProxy(path =>
+            {
+                if (!path.Contains("deregisterDevice")) return null;
+                Interlocked.Increment(ref sent);
+                return ServerDown;
+            }, () =>
+            {
+                LogIn();
+                Phone.Do("menu priceInformation");
+                Phone.Do("menu MenuSignOut");
+                AssertEmptyLoginForm(Phone.Do("dialog positive"));
+                Assert.Equal(4, sent);
+            });
         }
 
         // Job 19: the tour from the privacy screen's menu: fourteen pages with the indicator, then the login form.

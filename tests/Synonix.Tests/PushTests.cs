@@ -66,6 +66,17 @@ namespace Synonix.Tests
         }
 
         [Fact]
+        public void UserWithoutAlertsSeesTheNoAlertsTextForAStoredMessage()
+        {
+            Phone.Do("tap nextButton");
+            Phone.Do("type etUserID jonas.weber@example.org");
+            Phone.Do("type etPasswort Wind2024");
+            Phone.Do("tap buttonLogIn");
+            Phone.Do("push uuid=u-3 title=\"Einfamilienhaus Strom\" body=\"Einfamilienhaus Strom is offline\" startTime=1717239600000 endTime=1717239600000 google.sent_time=7000");
+            Assert.Contains("notification_message TextView \"No alerts are set up for your meters.\"", (string)Phone.Do("tap show_button"));
+        }
+
+        [Fact]
         public void DemoUserSeesTheNotForDemoTextAndIsNotRegistered()
         {
             Phone.Do("tap nextButton");

@@ -45,8 +45,9 @@ namespace Synonix.Tests
             s = Phone.Do("tap AddApplianceBtn");
             Assert.Contains("inputLabel EditText \"\" hint \"Label\"", s);
             Assert.Contains("spCategory Spinner selected 0", s);
-            foreach (var c in new[] { "type inputBrand Bosch", "type inputLabel Heater", "type inputModel M1", "pick spCategory 18", "pick spYearOfPurchase 3", "tap saveApplianceDetailsBtn", "back" }) Phone.Do(c);
+            foreach (var c in new[] { "type inputBrand Bosch", "type inputLabel Heater", "type inputModel M1", "pick spCategory 18", "pick spYearOfPurchase 3", "pick applianceEfficiency 2", "tap saveApplianceDetailsBtn", "back" }) Phone.Do(c);
             Assert.Matches(Row(8, "Heater"), (string)Phone.Do("tap applianceDetailsExitBtn"));
+            Assert.Contains("applianceEfficiency Spinner selected 2", (string)Phone.Do("tap moreInfoButton 8")); // the saved efficiency class
         }
 
         [Fact]
@@ -69,6 +70,8 @@ namespace Synonix.Tests
             Assert.StartsWith("== MainActivity", (string)Phone.Do("tap exitBtn"));
             Assert.Matches("tv_live_consumption TextView \"\\d+ W\"", (string)Phone.Do("wait 6000")); // the main screen polls live data again
             Assert.Matches(Row(9, "Heater"), (string)Phone.Do("menu applianceList"));
+            Phone.Do("back");
+            Assert.Contains("startStopBtn Button \"Start\" disabled", (string)Phone.Do("menu trainAppliance")); // reopened, no appliance is chosen
         }
 
         [Fact]

@@ -587,6 +587,9 @@ namespace Synonix.Droid
 				// OverflowException if it does not fit in an int.
 				appliance.averagePower = Convert.ToInt32 (avgPower.Text);
 			}
+			if (!applianceEfficiencySp.SelectedItemPosition.Equals (0)) {
+				appliance.efficiencyClass = efficiencyClasses [applianceEfficiencySp.SelectedItemPosition];
+			}
 			// After saving, the button is disabled again until another change is made.
 			saveBtn.Enabled = false;
 			saveBtn.SetBackgroundColor (disabledColor);

@@ -266,7 +266,7 @@ namespace Synonix.Droid
 
                     // The list is only shown when the server reports registered alerts and the
                     // device has stored at least one.
-                    if (registeredAlerts != null && MyFirebaseIIDService.receivedAlerts.Count != 0)
+                    if (registeredAlerts != null && registeredAlerts.Count != 0 && MyFirebaseIIDService.receivedAlerts.Count != 0)
                     {
                         Console.WriteLine("number of registered alerts = " + registeredAlerts.Count.ToString());
                         Console.WriteLine("number of received alerts = " + MyFirebaseIIDService.receivedAlerts.Count.ToString());

@@ -343,12 +343,12 @@ namespace Synonix.Droid
 			Finish();
 		}
 
-		private void UnRegisterNotifications(string url)
+		private void UnRegisterNotifications(string url, int retries = 3)
 		{
 
 
-			// Every failure, including a rejected response, re-sends the request without delay or
-			// limit.
+			// A failure, including a rejected response, re-sends the request, at most three more
+			// times.
 			FetchData.GetAsync(url, (response) =>
 				{
 					try
@@ -362,7 +362,10 @@ namespace Synonix.Droid
 					catch (Exception e)
 					{
 						Console.WriteLine(e);
-						UnRegisterNotifications(url);
+						if (retries > 0)
+						{
+							UnRegisterNotifications(url, retries - 1);
+						}
 					}
 
 				});

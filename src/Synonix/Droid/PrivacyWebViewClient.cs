@@ -42,9 +42,9 @@ namespace Synonix.Droid
             {
                 Intent mailIntent = new Intent(Intent.ActionSend, Android.Net.Uri.Parse(url));
                 mailIntent.SetType("application/octet-stream");
-                // Everything from the first '?' on is dropped, so "mailto:a@b?subject=x" becomes
-                // "mailto:a@b" as the recipient.
-                mailIntent.PutExtra(Intent.ExtraEmail, new String[] { url.Split('?')[0] }); // Remove body, subject etc.
+                // The scheme and everything from the first '?' on are dropped, so
+                // "mailto:a@b?subject=x" gives "a@b" as the recipient.
+                mailIntent.PutExtra(Intent.ExtraEmail, new String[] { url.Split('?')[0].Substring(MAIL_PREFIX.Length) }); // Remove body, subject etc.
                 context.StartActivity(mailIntent);
                 return true;
             }

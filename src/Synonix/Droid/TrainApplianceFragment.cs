@@ -123,11 +123,17 @@ namespace Synonix.Droid
             return view;
         }
 
+        public override void OnDestroy()
+        {
+            timer?.Dispose();
+            base.OnDestroy();
+        }
+
 
         private void ApplianceSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            // false OR (true AND true)
-            isApplianceSelected |= (!e.Position.Equals(0) && !e.Position.Equals(applianceLabels.Count - 1));
+            // Neither the prompt nor the add entry is an appliance.
+            isApplianceSelected = (!e.Position.Equals(0) && !e.Position.Equals(applianceLabels.Count - 1));
             ToggleCircularButton(startStopBtn, isApplianceSelected);
             // test if add appliance was chosen
             if (applianceLabels[e.Position].Equals("Add a new appliance"))
