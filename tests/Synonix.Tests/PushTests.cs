@@ -10,11 +10,11 @@ namespace Synonix.Tests
         static string State() => http.GetStringAsync(TestServer.Url + "/state").Result;
         string IidFile => Path.Combine(DataDir, "firebase_iid.txt");
 
-        void LogIn()
+        void LogIn(string user = "anna.berg@example.org", string password = "Sonne2024")
         {
             Phone.Do("tap nextButton");
-            Phone.Do("type etUserID anna.berg@example.org");
-            Phone.Do("type etPasswort Sonne2024");
+            Phone.Do("type etUserID " + user);
+            Phone.Do("type etPasswort " + password);
             Assert.StartsWith("== MainActivity", (string)Phone.Do("tap buttonLogIn"));
         }
 
@@ -68,10 +68,7 @@ namespace Synonix.Tests
         [Fact]
         public void UserWithoutAlertsSeesTheNoAlertsTextForAStoredMessage()
         {
-            Phone.Do("tap nextButton");
-            Phone.Do("type etUserID jonas.weber@example.org");
-            Phone.Do("type etPasswort Wind2024");
-            Phone.Do("tap buttonLogIn");
+            LogIn("jonas.weber@example.org", "Wind2024");
             Phone.Do("push uuid=u-3 title=\"Einfamilienhaus Strom\" body=\"Einfamilienhaus Strom is offline\" startTime=1717239600000 endTime=1717239600000 google.sent_time=7000");
             Assert.Contains("notification_message TextView \"No alerts are set up for your meters.\"", (string)Phone.Do("tap show_button"));
         }
