@@ -78,7 +78,7 @@ namespace Synonix.Droid
             {
                 live = (float)containerLiveData.feed;
                 liveAndCostViewRefs.gridOrFeedTV.Text =
-                    Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G",
+                    Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G",
                     CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
                  liveAndCostViewRefs.gridOrFeedDirectionTV.Text = "→ ";
             }
@@ -87,7 +87,7 @@ namespace Synonix.Droid
                 live = (float)containerLiveData.gridConsumption;
 
                 liveAndCostViewRefs.gridOrFeedTV.Text = 
-                    Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G", 
+                    Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G", 
                     CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
 
                 liveAndCostViewRefs.gridOrFeedDirectionTV.Text = " ←";
@@ -404,7 +404,7 @@ namespace Synonix.Droid
                 live = (float)containerLiveData.production;
 
                 liveAndCostViewRefs.productionTV.Text =
-                     Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G",
+                     Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G",
                      CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo));
 
                 liveAndCostViewRefs.productionTV.SetTextColor(Android.Graphics.Color.Black);
@@ -417,7 +417,7 @@ namespace Synonix.Droid
                 live = (float)containerLiveData.house;
 
                 liveAndCostViewRefs.houseTV.Text =
-                    Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G",
+                    Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G",
                     CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
 
                 liveAndCostViewRefs.houseTV.SetTextColor(Android.Graphics.Color.ParseColor(appState.userGroup.GetConsumptionColor()));
@@ -434,7 +434,7 @@ namespace Synonix.Droid
                 // The grid or feed value is shown without a unit suffix here, unlike in the
                 // bidirectional view.
                 liveAndCostViewRefs.gridOrFeedTV.Text =
-                    Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G",
+                    Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G",
                     CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo));
 
                 liveAndCostViewRefs.gridOrFeedDirectionTV.Text = "→ ";
@@ -446,7 +446,7 @@ namespace Synonix.Droid
                 live = (float)containerLiveData.gridConsumption;
 
                 liveAndCostViewRefs.gridOrFeedTV.Text =
-                    Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G",
+                    Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G",
                     CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo));
 
                 liveAndCostViewRefs.gridOrFeedDirectionTV.Text = " ←";

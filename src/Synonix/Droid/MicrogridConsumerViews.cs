@@ -276,7 +276,7 @@ namespace Synonix.Droid
                 }
                 else
                 {
-                    liveAndCostViewRefs.houseTV.Text = System.Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G", System.Globalization.CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
+                    liveAndCostViewRefs.houseTV.Text = System.Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G", System.Globalization.CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
                 }
 
                 liveAndCostViewRefs.houseTV.SetTextColor(Color.ParseColor(appState.userGroup.GetConsumptionFromProducerColor()));

@@ -90,7 +90,7 @@ namespace Synonix.Droid
                 live = (float)containerLiveData.feed;
                 // The value is cut to four digits and formatted with the app's chosen culture, so
                 // the decimal separator follows that setting.
-                liveAndCostViewRefs.gridOrFeedTV.Text = Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G", CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
+                liveAndCostViewRefs.gridOrFeedTV.Text = Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G", CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
 
                 liveAndCostViewRefs.gridOrFeedDirectionTV.Text = "→ ";
                 liveAndCostViewRefs.gridOrFeedTV.SetTextColor(Android.Graphics.Color.Black); // standard schwarze text farbe bei den Produktion-views

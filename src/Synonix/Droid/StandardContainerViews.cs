@@ -111,7 +111,7 @@ namespace Synonix.Droid
                 }
                 else
                 {
-                    liveAndCostViewRefs.houseTV.Text = Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G", CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
+                    liveAndCostViewRefs.houseTV.Text = Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G", CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
                 }
                 liveAndCostViewRefs.houseTV.SetTextColor(Android.Graphics.Color.ParseColor(appState.userGroup.GetConsumptionColor()));
             }

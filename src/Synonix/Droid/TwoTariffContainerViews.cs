@@ -53,7 +53,7 @@ namespace Synonix.Droid
             if (containerLiveData.house != null)
             {
                 live = (float) containerLiveData.house.Value;
-                liveAndCostViewRefs.houseTV.Text = Convert.ToDouble(unitScaling.LmitToFourDigits(live)).ToString("G",
+                liveAndCostViewRefs.houseTV.Text = Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G",
                                                        CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
 
                 if (appState.liveSeries[0].valuesDecompressed[appState.liveSeries[0].valuesDecompressed.Count - 1].y != 0)

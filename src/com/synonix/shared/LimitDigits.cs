@@ -4,7 +4,7 @@ namespace com.synonix.shared
 {
     public class LimitDigits
     {
-        public string LmitToFourDigits(float value)
+        public string LimitToFourDigits(float value)
         {
             return LimitStringToTwoDecimals(value.ToString());
         }
