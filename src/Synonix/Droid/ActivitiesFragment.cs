@@ -89,7 +89,7 @@ namespace Synonix.Droid
                 );
             }
 
-            float borderwidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppreanceConfigurations.buttonBorderWidth, Resources.DisplayMetrics);
+            float borderwidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppearanceConfigurations.buttonBorderWidth, Resources.DisplayMetrics);
             float radius = TypedValue.ApplyDimension(ComplexUnitType.Dip, (float) 30, Resources.DisplayMetrics);
             GradientDrawable buttonShape = new GradientDrawable();
             buttonShape.SetStroke((int)borderwidth, Color.Transparent);
@@ -97,14 +97,14 @@ namespace Synonix.Droid
             {
                 // ParseColor throws on a colour string it cannot parse; the same holds for
                 // iconColor below.
-                buttonShape.SetStroke((int)borderwidth, Color.ParseColor(appliance.applianceAppreanceConfigurations.buttonBorderColor));
+                buttonShape.SetStroke((int)borderwidth, Color.ParseColor(appliance.applianceAppearanceConfigurations.buttonBorderColor));
             }
 
             float[] degrees = new float[] { radius, radius, radius, radius, radius, radius, radius, radius };
             buttonShape.SetCornerRadii(degrees);
             deviceIcon.Background = buttonShape;
 
-            Color iconTextColor = Color.ParseColor(appliance.applianceAppreanceConfigurations.iconColor);
+            Color iconTextColor = Color.ParseColor(appliance.applianceAppearanceConfigurations.iconColor);
             deviceIcon.SetTextColor(iconTextColor);
 
             GradientDrawable closeButtonShape = new GradientDrawable();

@@ -100,7 +100,7 @@ namespace Synonix.Droid
             {
                 deviceRadioButton.Click += (sender, e) => {
 
-                    bool newVisibility = !(deviceRadioButton.CurrentTextColor.Equals(Color.ParseColor(appliances[(int)deviceRadioButton.Tag].applianceAppreanceConfigurations.iconColor).ToArgb()));
+                    bool newVisibility = !(deviceRadioButton.CurrentTextColor.Equals(Color.ParseColor(appliances[(int)deviceRadioButton.Tag].applianceAppearanceConfigurations.iconColor).ToArgb()));
 
                     int tmpVisibleAppliancesCount = visibleAppliancesCount;
 
@@ -128,11 +128,11 @@ namespace Synonix.Droid
 
         private void SetApplianceIconColor(Appliance appliance, AwesomeRadioButton deviceRadioButton)
         {
-            Color borderColor = Color.ParseColor(appliance.applianceAppreanceConfigurations.buttonBorderColor);
+            Color borderColor = Color.ParseColor(appliance.applianceAppearanceConfigurations.buttonBorderColor);
             Color grayColor = Color.ParseColor("#9E9E9E");
 
-            float widthTemp = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppreanceConfigurations.buttonBorderWidth, activity.Resources.DisplayMetrics);
-            float borderRadius = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppreanceConfigurations.buttonCornerRadius, activity.Resources.DisplayMetrics);
+            float widthTemp = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppearanceConfigurations.buttonBorderWidth, activity.Resources.DisplayMetrics);
+            float borderRadius = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppearanceConfigurations.buttonCornerRadius, activity.Resources.DisplayMetrics);
 
             GradientDrawable drawable = new GradientDrawable();
             drawable.SetStroke((int)widthTemp, borderColor);
@@ -143,7 +143,7 @@ namespace Synonix.Droid
             {
                 drawable.SetColor(Color.White);
                 deviceRadioButton.Background = drawable;
-                deviceRadioButton.SetTextColor(Color.ParseColor(appliance.applianceAppreanceConfigurations.iconColor));
+                deviceRadioButton.SetTextColor(Color.ParseColor(appliance.applianceAppearanceConfigurations.iconColor));
 
             }
             else

@@ -1235,13 +1235,13 @@ namespace Synonix.Droid
             {
                 Appliance appliance = new Appliance() { applianceId = appliancedId, label = cSeries.seriesType.Replace("CONSUMPTION_DEVICE_", ""), color = cSeries.color, key = cSeries.seriesKey };
 
-                appliance.applianceAppreanceConfigurations = appliance.GetApplianceFont(appliance.label);
-                appliance.applianceAppreanceConfigurations.buttonBorderColor = appliance.color;
-                appliance.applianceAppreanceConfigurations.buttonCornerRadius = appState.userGroup.GetApplianceCornerRadius();
-                appliance.applianceAppreanceConfigurations.buttonBorderWidth = appState.userGroup.GetApplianceBorderWidth();
+                appliance.applianceAppearanceConfigurations = appliance.GetApplianceFont(appliance.label);
+                appliance.applianceAppearanceConfigurations.buttonBorderColor = appliance.color;
+                appliance.applianceAppearanceConfigurations.buttonCornerRadius = appState.userGroup.GetApplianceCornerRadius();
+                appliance.applianceAppearanceConfigurations.buttonBorderWidth = appState.userGroup.GetApplianceBorderWidth();
                 if (appState.userGroup is JalmefenUserGroup)
                 {
-                    appliance.applianceAppreanceConfigurations.buttonBorderColor = appState.userGroup.GetPrimaryColor();
+                    appliance.applianceAppearanceConfigurations.buttonBorderColor = appState.userGroup.GetPrimaryColor();
                 }
                 appliance.consumption = cSeries.total;
                 if (!appliance.consumption.Equals(0))

@@ -19,7 +19,7 @@ namespace com.synonix.shared
         /// Starts as an empty list, never null.
         /// </summary>
         public IList<ApplianceActivity> activities = new List<ApplianceActivity>();
-        public ApplianceAppearanceConfigurations applianceAppreanceConfigurations;
+        public ApplianceAppearanceConfigurations applianceAppearanceConfigurations;
         /// <summary>
         /// Read once when the appliance is built. Reassigning the user group in GlobalState later
         /// does not reach this instance.
