@@ -17,22 +17,12 @@ namespace com.synonix.shared
             try
             {
                 var appState = GlobalState.GetInstance();
-            
-                var startTime = DateTime.Now;
-                
-                var id = "ID: " + startTime.ToFileTimeUtc() + "; API call: " + url;
-                var id2 = "ID: " + startTime.ToFileTimeUtc() + "; API response received.";
 
                 url += "&apiToken=" + appState.apiToken;
 
                 var httpClient = new HttpClient(new AndroidClientHandler());
 
-                var taskA = httpClient.GetStringAsync(url); 
-
-                var responseString = await taskA;
-            
-                var endTime = DateTime.Now;
-                var diff = endTime.Subtract(startTime).TotalMilliseconds;
+                var responseString = await httpClient.GetStringAsync(url);
                 // An expired token is detected by the response text. It triggers a login, the new
                 // token and analytics flags are stored, and the original URL is requested again.
                 // The login returns a success message rather than this text, yet every re-request
@@ -41,9 +31,7 @@ namespace com.synonix.shared
                     // userId and password are already escaped by LogIn.
                     var loginUrl = SynonixConstants.URL + SynonixConstants.API_PATH + "login?&username=" + (appState.userId ?? "") + "&password=" + (appState.password ?? "") + "&apiKey=" + Uri.EscapeDataString(appState.apiKey ?? "");
                 
-                    taskA = httpClient.GetStringAsync(loginUrl); 
-                    
-                    var apiTokenResult = await taskA;
+                    var apiTokenResult = await httpClient.GetStringAsync(loginUrl);
                     var apiTokenResponse = JsonConvert.DeserializeObject<JsonResponseApiToken>(apiTokenResult);
                     // Throws on failed credentials, and the general catch below turns this into an
                     // error JSON for the callback.
