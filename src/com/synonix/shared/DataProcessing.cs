@@ -132,7 +132,6 @@ namespace com.synonix.shared
         public static double RectangleEnergyAndCost(ConsumptionSeries cs, int sign = -1) 
         {
             var appState = GlobalState.GetInstance();
-            var digit = new LimitDigits();
             var energyInKWh = 0.0;
             var cap = appState.valueWindowTo;
             var bottom = appState.valueWindowFrom;

@@ -222,10 +222,9 @@ namespace com.synonix.shared
 	                    // 100, and production gets the remaining 25. A total of 0 gives 100 while
 	                    // the last series reads above 0, else 0.
 	                    double currentConsumption = (consumptionSeries[consumptionSeries.Count - 1].valuesDecompressed[consumptionSeries[consumptionSeries.Count - 1].valuesDecompressed.Count - 1].y)/Math.Pow(10,3);
-                        double tempCost = 0;
 					    // producersCostPerKWh is indexed with the last index of
 					    // valuesDecompressed, so it must be at least as long.
-					    tempCost = consumptionSeries[consumptionSeries.Count - 1].producersCostPerKWh[consumptionSeries[consumptionSeries.Count - 1].valuesDecompressed.Count - 1];
+					    double costFromProduction = consumptionSeries[consumptionSeries.Count - 1].producersCostPerKWh[consumptionSeries[consumptionSeries.Count - 1].valuesDecompressed.Count - 1];
                         
                         int percentageOwnProduction = consumptionEgrid == 0 ? (currentConsumption > 0 ? 100 : 0) : (int)Math.Round((currentConsumption / (float)consumptionEgrid * 100));
                         percentageOwnProduction = percentageOwnProduction > 100 ? 100 : percentageOwnProduction;
@@ -233,14 +232,11 @@ namespace com.synonix.shared
                         
                         if (tariff != null)
                         {
-                            double costFromProduction = tempCost;
-                            double? pricePerKWhMain = production*tariff.pricePerKWh;
-                            double? costFromTariff = pricePerKWhMain/100;
+                            double? costFromTariff = production*tariff.pricePerKWh/100;
 
-                            double? tempTotalCost = costFromProduction + costFromTariff;
                             // cost = (producer cost + production × pricePerKWh / 100) × 100. A
                             // producer cost of 0.1, production of 25 and price of 30 give 760.
-                            cost = tempTotalCost.Value*100;
+                            cost = (costFromProduction + costFromTariff).Value*100;
                         }
                         
                         consumptionGridPhase2 = null;
