@@ -66,7 +66,7 @@ namespace Synonix.Droid
 		}
 		public override string GetDateFormat()
 		{
-			return MainActivity.dayDateFromat;		
+			return MainActivity.dayDateFormat;		
 		}
 		public override string ConstructUrl()
 		{
@@ -209,7 +209,7 @@ namespace Synonix.Droid
         private void SetUpToolTipRanges()
         {
             dayChartUtils.pt2 = dayChartUtils.sp;
-            dayChartUtils.ControlTootipCoordinates(GetPlotModel());
+            dayChartUtils.ControlTooltipCoordinates(GetPlotModel());
 
             // A vertical drag of 50 px or more makes the selection a rectangle of values as well
             // as times.

@@ -82,7 +82,7 @@ namespace Synonix.Droid
 		/// not the plot area's right edge, so a series that stops early also stops the selection.
 		/// This needs Series[0] to be an AreaSeries with at least one point.
 		/// </summary>
-		public void ControlTootipCoordinates(PlotModel plotModel)
+		public void ControlTooltipCoordinates(PlotModel plotModel)
 		{
 			var plotArea = plotModel.PlotArea;
 			var maxPlotAreaWidth = ((AreaSeries)plotModel.Series [0]).Transform ((((AreaSeries)plotModel.Series [0]).Points[((AreaSeries)plotModel.Series [0]).Points.Count-1])).X;
@@ -276,7 +276,7 @@ namespace Synonix.Droid
 
 		/// <summary>
 		/// Turns the drag X positions back into timestamps. pt1 and pt2 should be clamped by
-		/// ControlTootipCoordinates first.
+		/// ControlTooltipCoordinates first.
 		/// </summary>
 		public void SetTimeRanges()
 		{

@@ -139,7 +139,7 @@ namespace Synonix.Droid
         /// Caches localized text from the given context, so it needs calling again after a locale
         /// change to pick up new strings.
         /// </summary>
-        public void  GetStringRefrences(ref Context c)
+        public void  GetStringReferences(ref Context c)
         {
             ctxt = c;
             productionString = ctxt.GetString(Resource.String.production);

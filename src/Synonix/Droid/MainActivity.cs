@@ -51,7 +51,7 @@ namespace Synonix.Droid
         private LiveAndCostViewRefs liveAndCostViewRefs = LiveAndCostViewRefs.getInstance();
         public static float largeTextSize;
         public static string cultureInfo;
-        public static string dayDateFromat;
+        public static string dayDateFormat;
         public static string monthDateFormat;
         public static string yearDateFormat;
         public static Context appContext;
@@ -247,7 +247,7 @@ namespace Synonix.Droid
         private void GetViewReferencesAndStrings()
         {
             cultureInfo = GetString(Resource.String.cultureInfo);
-            dayDateFromat = GetString(Resource.String.dayDateFormat);
+            dayDateFormat = GetString(Resource.String.dayDateFormat);
             monthDateFormat = GetString(Resource.String.monthDateFormat);
             yearDateFormat = GetString(Resource.String.yearDateFormat);
             containerSpinner = FindViewById<Spinner>(Resource.Id.Container);
@@ -269,7 +269,7 @@ namespace Synonix.Droid
             // liveAndCostViewRefs is filled from appContext, so appContext must already be set
             // before this runs.
             liveAndCostViewRefs.GetViewReferences(ref appContext);
-            liveAndCostViewRefs.GetStringRefrences(ref appContext);
+            liveAndCostViewRefs.GetStringReferences(ref appContext);
             disaggregationList = FindViewById<ListView>(Resource.Id.chart_disaggregation_loadings);
             segmentedGroup = FindViewById<SegmentedGroup>(Resource.Id.viewSegmentGroup);
             segment1 = FindViewById<AwesomeRadioButton>(Resource.Id.awesomeRadioButton1);
