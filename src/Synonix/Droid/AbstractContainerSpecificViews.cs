@@ -268,29 +268,29 @@ namespace Synonix.Droid
                 // A fresh ConsumptionSeries per key means a leftover match from an earlier key is
                 // never reused.
                 dataPresent = false;
-                ConsumptionSeries totalConsmptionPhase = new ConsumptionSeries();
-                foreach (var consmptionSeries in consumptionSeries)
+                ConsumptionSeries phaseSeries = new ConsumptionSeries();
+                foreach (var consumptionSeriesItem in consumptionSeries)
                 {
                     if (seriesFromExtras.Key.Equals("totalConsumptionPhase1") &&
-                        consmptionSeries.seriesType.Equals("CONSUMPTION_PHASE1"))
+                        consumptionSeriesItem.seriesType.Equals("CONSUMPTION_PHASE1"))
                     {
-                        totalConsmptionPhase = consmptionSeries;
+                        phaseSeries = consumptionSeriesItem;
                         cost = "totalCostPhase1";
                         dataPresent = true;
                         break;
                     }
                     else if (seriesFromExtras.Key.Equals("totalConsumptionPhase2") &&
-                             consmptionSeries.seriesType.Equals("CONSUMPTION_PHASE2"))
+                             consumptionSeriesItem.seriesType.Equals("CONSUMPTION_PHASE2"))
                     {
-                        totalConsmptionPhase = consmptionSeries;
+                        phaseSeries = consumptionSeriesItem;
                         cost = "totalCostPhase2";
                         dataPresent = true;
                         break;
                     }
                     else if (seriesFromExtras.Key.Equals("totalConsumptionPhase3") &&
-                             consmptionSeries.seriesType.Equals("CONSUMPTION_PHASE3"))
+                             consumptionSeriesItem.seriesType.Equals("CONSUMPTION_PHASE3"))
                     {
-                        totalConsmptionPhase = consmptionSeries;
+                        phaseSeries = consumptionSeriesItem;
                         cost = "totalCostPhase3";
                         dataPresent = true;
                         break;
@@ -299,7 +299,7 @@ namespace Synonix.Droid
 
                 if (dataPresent)
                 {
-                    totalEnergy = DataProcessing.RectangleEnergyAndCost(totalConsmptionPhase, -1);
+                    totalEnergy = DataProcessing.RectangleEnergyAndCost(phaseSeries, -1);
                     totalEnergiesAndCosts.Add(seriesFromExtras.Key, totalEnergy);
                     if (appState.GetSelectedContainer().tariff != null)
                     {

@@ -128,8 +128,8 @@ namespace Synonix.Droid
             // Rounded to two places, e.g. 3.14159 becomes "3.14 kWh am " followed by the date.
             txtConsumption.Text = Math.Round(appliance.consumption, 2) + " " + unit + suffix + MainActivity.dateTV.Text;
 
-            Android.Widget.BaseAdapter adpater = new ApplianceActivityAdapter(Activity, appliance.activities);
-            activitiesList.Adapter = adpater;
+            Android.Widget.BaseAdapter adapter = new ApplianceActivityAdapter(Activity, appliance.activities);
+            activitiesList.Adapter = adapter;
 
 
             closeButton.Click += (sender, e) => { Dismiss(); };

@@ -1230,10 +1230,10 @@ namespace Synonix.Droid
                     break;
                 }
             }
-            long appliancedId = 0;
+            long nextApplianceId = 0;
             foreach (ConsumptionSeries cSeries in consumptionSeries)
             {
-                Appliance appliance = new Appliance() { applianceId = appliancedId, label = cSeries.seriesType.Replace("CONSUMPTION_DEVICE_", ""), color = cSeries.color, key = cSeries.seriesKey };
+                Appliance appliance = new Appliance() { applianceId = nextApplianceId, label = cSeries.seriesType.Replace("CONSUMPTION_DEVICE_", ""), color = cSeries.color, key = cSeries.seriesKey };
 
                 appliance.applianceAppearanceConfigurations = appliance.GetApplianceFont(appliance.label);
                 appliance.applianceAppearanceConfigurations.buttonBorderColor = appliance.color;
@@ -1252,7 +1252,7 @@ namespace Synonix.Droid
                     appliance.percentage = appliance.percentage < 10 ? Math.Round(appliance.percentage*10)/10 : Math.Round(appliance.percentage);
                     appliance.cost = cSeries.cost;
                     appliances.Add(appliance);
-                    appliancedId++;
+                    nextApplianceId++;
                 }
             }
             return appliances;

@@ -53,7 +53,7 @@ namespace Synonix.Droid
                 view = context.LayoutInflater.Inflate(Resource.Layout.NotificationListItem, null);
             }
 
-            TextView notificatioView = view.FindViewById<TextView>(Resource.Id.notification_text);
+            TextView notificationView = view.FindViewById<TextView>(Resource.Id.notification_text);
 
             // 1 dp border and 5 dp corners converted to pixels, e.g. 3 px and 15 px at density 3.
             float BORDER_WIDTH = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, context.Resources.DisplayMetrics);
@@ -62,8 +62,8 @@ namespace Synonix.Droid
             GradientDrawable gradientDrawable = new GradientDrawable();
             gradientDrawable.SetStroke((int)BORDER_WIDTH, Color.Transparent);
             // Eight values, an x and y radius for each of the four corners.
-            float[] outerRadions = { RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS };
-            gradientDrawable.SetCornerRadii(outerRadions);
+            float[] outerRadii = { RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS };
+            gradientDrawable.SetCornerRadii(outerRadii);
 
             // Highlights the row chosen in NotificationsFragment; the fragment calls
             // NotifyDataSetChanged to redraw.
@@ -75,16 +75,16 @@ namespace Synonix.Droid
             {
                 gradientDrawable.SetColor(Color.White);
             }
-            notificatioView.Background = gradientDrawable;
+            notificationView.Background = gradientDrawable;
 
             // startTime is a string from the push data; a null string converts to 0, a non-numeric
             // one throws.
             long time = System.Convert.ToInt64(receivedNotifications[position].startTime);
             var time1 = CalendarUtils.ConvertUnixTimeStamp(time,false).ToLocalTime();
             // Example: 14:05 on 3 March 2024 local time renders as "03/03/24 14:05".
-            string formated_date = string.Format("{0:dd/MM/yy H:mm}", time1);
+            string formattedDate = string.Format("{0:dd/MM/yy H:mm}", time1);
 
-            notificatioView.Text = formated_date + " - " + receivedNotifications[position].title + " - " 
+            notificationView.Text = formattedDate + " - " + receivedNotifications[position].title + " - " 
                                    + receivedNotifications[position].body;
 
             return view;
@@ -105,13 +105,13 @@ namespace Synonix.Droid
             {
                 long time = System.Convert.ToInt64(receivedNotifications[position].startTime);
                 var time1 = CalendarUtils.ConvertUnixTimeStamp(time, false).ToLocalTime();
-                string formated_date = string.Format("{0:dd/MM/yy H:mm}", time1);
+                string formattedDate = string.Format("{0:dd/MM/yy H:mm}", time1);
                 
                 TextView notification = (TextView)view.FindViewById(Resource.Id.notification_text);
 
                 if (notification != null)
                 {
-                    notification.Text = formated_date + " - " + receivedNotifications[position].title + " - "
+                    notification.Text = formattedDate + " - " + receivedNotifications[position].title + " - "
                         + receivedNotifications[position].body;
 
                 }

@@ -122,8 +122,8 @@ namespace Synonix.Droid
 
             GradientDrawable gradientDrawable = new GradientDrawable();
             gradientDrawable.SetStroke((int)BORDER_WIDTH, Color.Transparent);
-            float[] outerRadions = { RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS };
-            gradientDrawable.SetCornerRadii(outerRadions);
+            float[] outerRadii = { RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS, RADIUS };
+            gradientDrawable.SetCornerRadii(outerRadii);
 
             exitButton.Background = gradientDrawable;
             exitButton.SetTextColor(Android.Graphics.Color.Black);
@@ -185,8 +185,8 @@ namespace Synonix.Droid
             endTime = Convert.ToInt64(notification.endTime);
             var systime2 = CalendarUtils.ConvertUnixTimeStamp(endTime,false).ToLocalTime();
 
-            string startTimeFormated = string.Format("{0:dd/MM/yy H:mm}", systime1);
-            string endTimeFormated = string.Format("{0:dd/MM/yy H:mm}", systime2);
+            string startTimeFormatted = string.Format("{0:dd/MM/yy H:mm}", systime1);
+            string endTimeFormatted = string.Format("{0:dd/MM/yy H:mm}", systime2);
 
             Console.WriteLine("current systemlanguage = " +  this.Context.Resources.GetString(Resource.String.system_language));
             // Only the German build appends a suffix to offline messages.
@@ -229,17 +229,17 @@ namespace Synonix.Droid
             if (alert.type.Equals("PowerThresholdAlert"))
             {
                 notificationMessage = meter + " " + notification.title + ", " +
-                                      consumed + " " + change + " " + than + " " + amount + " " + at + " " + startTimeFormated + ".";
+                                      consumed + " " + change + " " + than + " " + amount + " " + at + " " + startTimeFormatted + ".";
             }
             else if (alert.type.Equals("EnergyThresholdAlert"))
             {
                 notificationMessage = meter + " " + notification.title + ", " +
-                                      consumed + " " + change + " " + than + " " + amount + " " + from + " " + startTimeFormated + " " + to + " " + endTimeFormated + ".";
+                                      consumed + " " + change + " " + than + " " + amount + " " + from + " " + startTimeFormatted + " " + to + " " + endTimeFormatted + ".";
             }
             else if (alert.type.Equals("OfflineAlert"))
             {
                 notificationMessage = meter + " " + notification.title + ", " +
-                                      not_sending_data + " " + startTimeFormated + tmp + ".";
+                                      not_sending_data + " " + startTimeFormatted + tmp + ".";
             }
 
             return notificationMessage;

@@ -44,10 +44,10 @@ namespace Synonix.Droid
 			View view = inflater.Inflate(Resource.Layout.TourViewPagerImage, container, false);
 
 			ImageView imageView = (ImageView)view.FindViewById(Resource.Id.customCaptionImageView);
-			TextView captionTest = (TextView)view.FindViewById(Resource.Id.captionTextView);
+			TextView captionText = (TextView)view.FindViewById(Resource.Id.captionTextView);
 
 			imageView.SetImageDrawable(ContextCompat.GetDrawable(Activity, Resource.Drawable.tour_notifications));
-			captionTest.Text = GetString(Resource.String.tourNotificationId);
+			captionText.Text = GetString(Resource.String.tourNotificationId);
 
 			return view;
 		}

@@ -25,11 +25,11 @@ namespace Synonix.Droid
 			View view = inflater.Inflate(Resource.Layout.TourViewPagerImage, container, false);
 
 			ImageView imageView = (ImageView)view.FindViewById(Resource.Id.customCaptionImageView);
-			TextView captionTest = (TextView)view.FindViewById(Resource.Id.captionTextView);
+			TextView captionText = (TextView)view.FindViewById(Resource.Id.captionTextView);
 
 			// Activity must be attached here, which holds inside OnCreateView.
 			imageView.SetImageDrawable(ContextCompat.GetDrawable(Activity, Resource.Drawable.tour_ThreePhase));
-			captionTest.Text = GetString(Resource.String.tourThreePhaseId);
+			captionText.Text = GetString(Resource.String.tourThreePhaseId);
 
 			return view;
 		}
