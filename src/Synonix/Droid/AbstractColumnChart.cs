@@ -154,12 +154,12 @@ namespace Synonix.Droid
 
                         foreach (var eachValue in eachSeries.valuesDecompressed)
                         {
-                            var temp = ConvertUnixTimeStamp(eachValue.x, false);
+                            var dateTimeStamp = ConvertUnixTimeStamp(eachValue.x, false);
                             // Timestamps are treated as UTC and then shifted to local time before
                             // the category index is looked up, so bars land on local calendar
                             // buckets.
-                            temp = DateTime.SpecifyKind(temp, DateTimeKind.Utc);
-                            temp = temp.ToLocalTime();
+                            dateTimeStamp = DateTime.SpecifyKind(dateTimeStamp, DateTimeKind.Utc);
+                            dateTimeStamp = dateTimeStamp.ToLocalTime();
 
                             columnSeries.IsStacked = true;
 
@@ -179,7 +179,7 @@ namespace Synonix.Droid
                             {
                                 cost += FormatDecimal(Math.Abs(eachValue.selfConsumptionReward));
                             }
-                            columnSeries.Items.Add(new ExtendedColumnItem(value, cost, GetCategoryIndex(temp)));
+                            columnSeries.Items.Add(new ExtendedColumnItem(value, cost, GetCategoryIndex(dateTimeStamp)));
                             appState.UpdateYLimits(value);
                         }
 
@@ -297,11 +297,11 @@ namespace Synonix.Droid
         {
             var increment = 0;
             var timeRange = GetTimeRange();
-            var tempDate = ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime();
+            var periodStart = ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime();
 
             // The number of whole months or years from the shown period to the chosen date's one.
-            increment = (selectedDate.Year - tempDate.Year) * (GetScope() == TimeRange.Scope.Year ? 1 : 12);
-            increment += GetScope() == TimeRange.Scope.Year ? 0 : selectedDate.Month - tempDate.Month;
+            increment = (selectedDate.Year - periodStart.Year) * (GetScope() == TimeRange.Scope.Year ? 1 : 12);
+            increment += GetScope() == TimeRange.Scope.Year ? 0 : selectedDate.Month - periodStart.Month;
 
             return increment;
         }
@@ -320,13 +320,13 @@ namespace Synonix.Droid
                 for (int phaseId = 0; phaseId <= 3; phaseId++)
                 {
                     string phaseString = plotModel.Series[phaseId].Title.Equals("") ? "Unbekannt" : plotModel.Series[phaseId].Title;
-                    double temp_value;
-                    double temp_meter;
+                    double phaseValue;
+                    double phaseCost;
                     var columnSeries1 = (ColumnSeries)plotModel.Series[phaseId];
                     var columnSeries2 = (ColumnSeries)plotModel.Series[phaseId + 4];
-                    temp_value = columnSeries1.Items[index].Value + columnSeries2.Items[index].Value;
-                    temp_meter = ((ExtendedColumnItem)columnSeries1.Items[index]).cost + ((ExtendedColumnItem)columnSeries2.Items[index]).cost;
-                    toolTipText = $"{toolTipText}{phaseString}: {FormatDecimal(temp_value * Math.Pow(10, scaleFactor))} {yAxisUnits}, {FormatDecimal(Math.Abs(temp_meter))}€";
+                    phaseValue = columnSeries1.Items[index].Value + columnSeries2.Items[index].Value;
+                    phaseCost = ((ExtendedColumnItem)columnSeries1.Items[index]).cost + ((ExtendedColumnItem)columnSeries2.Items[index]).cost;
+                    toolTipText = $"{toolTipText}{phaseString}: {FormatDecimal(phaseValue * Math.Pow(10, scaleFactor))} {yAxisUnits}, {FormatDecimal(Math.Abs(phaseCost))}€";
                     if (phaseId < 3)
                     {
                         toolTipText = $"{toolTipText}\n";

@@ -54,11 +54,11 @@ namespace Synonix.Droid
             applianceTV.Text = applianceActivities[position].deviceName;
 
             // Set radio button size
-            float mDpHeight = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, activity.Resources.DisplayMetrics); // border size becomes 1 dp
-            float mDpCorner = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, activity.Resources.DisplayMetrics);
+            float borderWidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, activity.Resources.DisplayMetrics); // border size becomes 1 dp
+            float cornerRadius = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, activity.Resources.DisplayMetrics);
             GradientDrawable gradientDrawable = new GradientDrawable();
-            gradientDrawable.SetStroke((int)mDpHeight, Color.Transparent);
-            float[] cornerRadii = { mDpCorner, mDpCorner, mDpCorner, mDpCorner, mDpCorner, mDpCorner, mDpCorner, mDpCorner };
+            gradientDrawable.SetStroke((int)borderWidth, Color.Transparent);
+            float[] cornerRadii = { cornerRadius, cornerRadius, cornerRadius, cornerRadius, cornerRadius, cornerRadius, cornerRadius, cornerRadius };
             gradientDrawable.SetCornerRadii(cornerRadii);
             editBtn.Background = gradientDrawable;
 
@@ -85,13 +85,13 @@ namespace Synonix.Droid
         /// <summary>
         /// Get a string 
         /// </summary>
-        /// <param name="cuActivity"></param>
+        /// <param name="applianceActivity"></param>
         /// <returns></returns>
-        private string GetTimeRangeText(Shared.ApplianceActivity cuActivity)
+        private string GetTimeRangeText(Shared.ApplianceActivity applianceActivity)
         {
             // Converts to local time before formatting; GetTimeFromDateTime converts again.
-            DateTime begin = Shared.CalendarUtils.ConvertUnixTimeStamp(cuActivity.beginTime, false); begin = begin.ToLocalTime();
-            DateTime end = Shared.CalendarUtils.ConvertUnixTimeStamp(cuActivity.endTime, false);
+            DateTime begin = Shared.CalendarUtils.ConvertUnixTimeStamp(applianceActivity.beginTime, false); begin = begin.ToLocalTime();
+            DateTime end = Shared.CalendarUtils.ConvertUnixTimeStamp(applianceActivity.endTime, false);
             string timeRange = GetTimeFromDateTime(begin) + " - " + GetTimeFromDateTime(end);
             return timeRange;
         }

@@ -56,10 +56,10 @@ namespace Synonix.Droid
             {
                 try
                 {
-                    List<Shared.ApplianceActivity> aActivities = new List<Shared.ApplianceActivity>(JsonConvert.DeserializeObject<Shared.JsonResponseApplianceActivities>(response).result);
+                    List<Shared.ApplianceActivity> applianceActivities = new List<Shared.ApplianceActivity>(JsonConvert.DeserializeObject<Shared.JsonResponseApplianceActivities>(response).result);
                     // Orders by the comparison ApplianceActivity defines.
-                    aActivities.Sort();
-                    activitiesList.Adapter = new ActivitiesAdapter(aActivities, Activity);
+                    applianceActivities.Sort();
+                    activitiesList.Adapter = new ActivitiesAdapter(applianceActivities, Activity);
                 }
                 catch (Exception e)
                 {

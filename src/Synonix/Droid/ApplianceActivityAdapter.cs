@@ -110,16 +110,16 @@ namespace Synonix.Droid
             dialogFragment.Show(fragmentTransaction, "Dialog Fragment");
         }
 
-        private string GetTimeRangeText(ApplianceActivity cuActivity)
+        private string GetTimeRangeText(ApplianceActivity applianceActivity)
         {
             string tmpResult = "";
             // convert timestamps in Date Time
-            DateTime tmpBeginDateTime = CalendarUtils.ConvertUnixTimeStamp(cuActivity.beginTime, false);
+            DateTime tmpBeginDateTime = CalendarUtils.ConvertUnixTimeStamp(applianceActivity.beginTime, false);
             tmpBeginDateTime = tmpBeginDateTime.ToLocalTime();
 
             if (appState.selectedTimeSpan.Equals(SynonixConstants.SelectedTimeSpan.DAY))
             {
-                DateTime tmpEndDateTime = CalendarUtils.ConvertUnixTimeStamp(cuActivity.endTime, false);
+                DateTime tmpEndDateTime = CalendarUtils.ConvertUnixTimeStamp(applianceActivity.endTime, false);
                 tmpResult = GetTimeFromDateTime(tmpBeginDateTime) + " - " + GetTimeFromDateTime(tmpEndDateTime);
 
             }

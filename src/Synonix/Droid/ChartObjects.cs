@@ -54,7 +54,7 @@ namespace Synonix.Droid
     /// </summary>
     public class CustomisedCategoryAxis : CategoryAxis
     {
-        private int i = 0;
+        private int tickCalculations = 0;
         private IList<double> majorLabelValues;
         private IList<double> majorTickValues;
         private IList<double> minorTickValues;
@@ -65,12 +65,12 @@ namespace Synonix.Droid
 
             // Ticks are worked out on the first call only and then cached, so a later change to
             // the axis range keeps the first set of ticks.
-            if(i==0)
+            if(tickCalculations==0)
             {
                 this.minorTickValues =  minorTickValues = LimitTickValues(this.ActualMinimum, this.ActualMaximum);
 
                 this.majorLabelValues = this.majorTickValues = majorTickValues = majorLabelValues = LimitTickValues(this.ActualMinimum, this.ActualMaximum);
-                i++;
+                tickCalculations++;
                 return;
             }
 

@@ -54,11 +54,11 @@ namespace Synonix.Droid
             Container container = containers[position];
             if (container != null)
             {
-                TextView tt1 = (TextView)view.FindViewById(Resource.Id.tvConType);
-                if (tt1 != null)
+                TextView descriptionTextView = (TextView)view.FindViewById(Resource.Id.tvConType);
+                if (descriptionTextView != null)
                 {
-                    tt1.Text = container.description.Split("§§§".ToCharArray())[0];
-                    tt1.SetMaxLines(1);
+                    descriptionTextView.Text = container.description.Split("§§§".ToCharArray())[0];
+                    descriptionTextView.SetMaxLines(1);
                 }
             }
             return view;

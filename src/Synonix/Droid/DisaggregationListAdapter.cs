@@ -131,11 +131,11 @@ namespace Synonix.Droid
             Color borderColor = Color.ParseColor(appliance.applianceAppearanceConfigurations.buttonBorderColor);
             Color grayColor = Color.ParseColor("#9E9E9E");
 
-            float widthTemp = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppearanceConfigurations.buttonBorderWidth, activity.Resources.DisplayMetrics);
+            float borderWidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppearanceConfigurations.buttonBorderWidth, activity.Resources.DisplayMetrics);
             float borderRadius = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppearanceConfigurations.buttonCornerRadius, activity.Resources.DisplayMetrics);
 
             GradientDrawable drawable = new GradientDrawable();
-            drawable.SetStroke((int)widthTemp, borderColor);
+            drawable.SetStroke((int)borderWidth, borderColor);
             float[] radii = { borderRadius, borderRadius, borderRadius, borderRadius, borderRadius, borderRadius, borderRadius, borderRadius };
             drawable.SetCornerRadii(radii);
 
@@ -148,7 +148,7 @@ namespace Synonix.Droid
             }
             else
             {
-                drawable.SetStroke((int)widthTemp, grayColor);
+                drawable.SetStroke((int)borderWidth, grayColor);
                 drawable.SetColor(Color.White);
                 deviceRadioButton.Background = drawable;
                 deviceRadioButton.SetTextColor(grayColor);

@@ -114,11 +114,11 @@ namespace Synonix.Droid
 
 
             // Set radio button size
-            float mDpHeight = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, Activity.Resources.DisplayMetrics); // border size becomes 1 dp
-            float mDpCorner = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, Activity.Resources.DisplayMetrics);
+            float borderWidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, Activity.Resources.DisplayMetrics); // border size becomes 1 dp
+            float cornerRadius = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, Activity.Resources.DisplayMetrics);
             GradientDrawable gradientDrawable = new GradientDrawable();
-            gradientDrawable.SetStroke((int)mDpHeight, Color.Transparent);
-            float[] cornerRadii = { mDpCorner, mDpCorner, mDpCorner, mDpCorner, mDpCorner, mDpCorner, mDpCorner, mDpCorner };
+            gradientDrawable.SetStroke((int)borderWidth, Color.Transparent);
+            float[] cornerRadii = { cornerRadius, cornerRadius, cornerRadius, cornerRadius, cornerRadius, cornerRadius, cornerRadius, cornerRadius };
             gradientDrawable.SetCornerRadii(cornerRadii);
             closeButton.Background = gradientDrawable;
             closeButton.SetTextColor(Color.Black);

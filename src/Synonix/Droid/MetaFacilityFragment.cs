@@ -325,8 +325,8 @@ namespace Synonix.Droid
 		{
 			// Convert.ToInt32 throws on empty or non-numeric text, so the count view has to start
 			// out holding a number.
-			int conString = Convert.ToInt32(noOfRoomsTV.Text);
-			noOfRoomsTV.Text = (++conString).ToString();
+			int roomCount = Convert.ToInt32(noOfRoomsTV.Text);
+			noOfRoomsTV.Text = (++roomCount).ToString();
 
 			// The shared background and text colour are applied again after each click.
 			EditRadioButton(addRoom);
@@ -334,9 +334,9 @@ namespace Synonix.Droid
 
 		private void DeleteRoomClicked(object sender, System.EventArgs e)
 		{
-			int conString = Convert.ToInt32(noOfRoomsTV.Text);
+			int roomCount = Convert.ToInt32(noOfRoomsTV.Text);
 			// The count never drops below 1; from 1 the text is left as it is.
-			noOfRoomsTV.Text = (conString <= 1) ? noOfRoomsTV.Text : (--conString).ToString();
+			noOfRoomsTV.Text = (roomCount <= 1) ? noOfRoomsTV.Text : (--roomCount).ToString();
 
 			EditRadioButton(deleteRoom);
 		}
@@ -344,17 +344,17 @@ namespace Synonix.Droid
 		//----show num of person----
 		private void AddPersonClicked(object sender, System.EventArgs e)
 		{
-			int conString = Convert.ToInt32(noOfPeopleTV.Text);
-			noOfPeopleTV.Text = (++conString).ToString();
+			int peopleCount = Convert.ToInt32(noOfPeopleTV.Text);
+			noOfPeopleTV.Text = (++peopleCount).ToString();
 
 			EditRadioButton(addPerson);
 		}
 
 		private void DeletePersonClicked(object sender, System.EventArgs e)
 		{
-			int conString = Convert.ToInt32(noOfPeopleTV.Text);
+			int peopleCount = Convert.ToInt32(noOfPeopleTV.Text);
 			// The people count has the same floor of 1 as the room count.
-			noOfPeopleTV.Text = (conString <= 1) ? noOfPeopleTV.Text : (--conString).ToString();
+			noOfPeopleTV.Text = (peopleCount <= 1) ? noOfPeopleTV.Text : (--peopleCount).ToString();
 
 			EditRadioButton(deletePerson);
 		}

@@ -80,9 +80,9 @@ namespace Synonix.Droid
             // startTime is a string from the push data; a null string converts to 0, a non-numeric
             // one throws.
             long time = System.Convert.ToInt64(receivedNotifications[position].startTime);
-            var time1 = CalendarUtils.ConvertUnixTimeStamp(time,false).ToLocalTime();
+            var localTime = CalendarUtils.ConvertUnixTimeStamp(time,false).ToLocalTime();
             // Example: 14:05 on 3 March 2024 local time renders as "03/03/24 14:05".
-            string formattedDate = string.Format("{0:dd/MM/yy H:mm}", time1);
+            string formattedDate = string.Format("{0:dd/MM/yy H:mm}", localTime);
 
             notificationView.Text = formattedDate + " - " + receivedNotifications[position].title + " - " 
                                    + receivedNotifications[position].body;
@@ -104,8 +104,8 @@ namespace Synonix.Droid
             if (alert.uuid != null)
             {
                 long time = System.Convert.ToInt64(receivedNotifications[position].startTime);
-                var time1 = CalendarUtils.ConvertUnixTimeStamp(time, false).ToLocalTime();
-                string formattedDate = string.Format("{0:dd/MM/yy H:mm}", time1);
+                var localTime = CalendarUtils.ConvertUnixTimeStamp(time, false).ToLocalTime();
+                string formattedDate = string.Format("{0:dd/MM/yy H:mm}", localTime);
                 
                 TextView notification = (TextView)view.FindViewById(Resource.Id.notification_text);
 

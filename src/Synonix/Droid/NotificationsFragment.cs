@@ -181,16 +181,16 @@ namespace Synonix.Droid
             long startTime, endTime;
             string amount = "";
             startTime = Convert.ToInt64(notification.startTime);
-            var systime1 = CalendarUtils.ConvertUnixTimeStamp(startTime,false).ToLocalTime();
+            var startLocalTime = CalendarUtils.ConvertUnixTimeStamp(startTime,false).ToLocalTime();
             endTime = Convert.ToInt64(notification.endTime);
-            var systime2 = CalendarUtils.ConvertUnixTimeStamp(endTime,false).ToLocalTime();
+            var endLocalTime = CalendarUtils.ConvertUnixTimeStamp(endTime,false).ToLocalTime();
 
-            string startTimeFormatted = string.Format("{0:dd/MM/yy H:mm}", systime1);
-            string endTimeFormatted = string.Format("{0:dd/MM/yy H:mm}", systime2);
+            string startTimeFormatted = string.Format("{0:dd/MM/yy H:mm}", startLocalTime);
+            string endTimeFormatted = string.Format("{0:dd/MM/yy H:mm}", endLocalTime);
 
             Console.WriteLine("current systemlanguage = " +  this.Context.Resources.GetString(Resource.String.system_language));
             // Only the German build appends a suffix to offline messages.
-            var tmp = this.Context.Resources.GetString(Resource.String.system_language).Equals("de-DE")
+            var offlineSuffix = this.Context.Resources.GetString(Resource.String.system_language).Equals("de-DE")
                                   ? " keine Daten gesendet"
                                   : "";
 
@@ -239,7 +239,7 @@ namespace Synonix.Droid
             else if (alert.type.Equals("OfflineAlert"))
             {
                 notificationMessage = meter + " " + notification.title + ", " +
-                                      not_sending_data + " " + startTimeFormatted + tmp + ".";
+                                      not_sending_data + " " + startTimeFormatted + offlineSuffix + ".";
             }
 
             return notificationMessage;
