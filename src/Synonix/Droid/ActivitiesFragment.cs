@@ -100,8 +100,8 @@ namespace Synonix.Droid
                 buttonShape.SetStroke((int)borderwidth, Color.ParseColor(appliance.applianceAppearanceConfigurations.buttonBorderColor));
             }
 
-            float[] degrees = new float[] { radius, radius, radius, radius, radius, radius, radius, radius };
-            buttonShape.SetCornerRadii(degrees);
+            float[] cornerRadii = new float[] { radius, radius, radius, radius, radius, radius, radius, radius };
+            buttonShape.SetCornerRadii(cornerRadii);
             deviceIcon.Background = buttonShape;
 
             Color iconTextColor = Color.ParseColor(appliance.applianceAppearanceConfigurations.iconColor);

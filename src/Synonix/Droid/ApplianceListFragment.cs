@@ -151,8 +151,8 @@ namespace Synonix.Droid
 
             GradientDrawable buttonShape = new GradientDrawable();
             buttonShape.SetStroke((int) borderwidth, color);
-            float[] degrees = new float[] { radius, radius, radius, radius, radius, radius, radius, radius};
-            buttonShape.SetCornerRadii(degrees);
+            float[] cornerRadii = new float[] { radius, radius, radius, radius, radius, radius, radius, radius};
+            buttonShape.SetCornerRadii(cornerRadii);
             buttonShape.SetColor((int)color);
 
             var popUpTitle = new AwesomeRadioButton ((Android.Content.Context) this.Activity)

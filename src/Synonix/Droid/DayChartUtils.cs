@@ -85,24 +85,24 @@ namespace Synonix.Droid
 		public void ControlTooltipCoordinates(PlotModel plotModel)
 		{
 			var plotArea = plotModel.PlotArea;
-			var maxPlotAreaWidth = ((AreaSeries)plotModel.Series [0]).Transform ((((AreaSeries)plotModel.Series [0]).Points[((AreaSeries)plotModel.Series [0]).Points.Count-1])).X;
+			var lastPointX = ((AreaSeries)plotModel.Series [0]).Transform ((((AreaSeries)plotModel.Series [0]).Points[((AreaSeries)plotModel.Series [0]).Points.Count-1])).X;
 			if (pt1.X < plotArea.Left)
 			{
 				pt1 = new ScreenPoint(plotArea.Left, pt1.Y);
 
 			}
-			else if(pt1.X>maxPlotAreaWidth)
+			else if(pt1.X>lastPointX)
 			{
-				pt1 = new ScreenPoint(maxPlotAreaWidth, pt1.Y);
+				pt1 = new ScreenPoint(lastPointX, pt1.Y);
 
 			}
 			if (pt2.X < plotArea.Left)
 			{
 				pt2 = new ScreenPoint(plotArea.Left, pt2.Y);
 			}
-			else if(pt2.X>maxPlotAreaWidth)
+			else if(pt2.X>lastPointX)
 			{
-				pt2 = new ScreenPoint(maxPlotAreaWidth, pt2.Y);
+				pt2 = new ScreenPoint(lastPointX, pt2.Y);
 
 			}
 			if (pt1.Y < plotArea.Top)

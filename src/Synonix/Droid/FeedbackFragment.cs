@@ -151,8 +151,8 @@ namespace Synonix.Droid
             float radius = TypedValue.ApplyDimension (ComplexUnitType.Dip, (float)5, Resources.DisplayMetrics);
             GradientDrawable buttonShape = new GradientDrawable ();
             buttonShape.SetStroke ((int)borderwidth, Color.Transparent);
-            float[] degrees = new float[] { radius, radius, radius, radius, radius, radius, radius, radius };
-            buttonShape.SetCornerRadii (degrees);
+            float[] cornerRadii = new float[] { radius, radius, radius, radius, radius, radius, radius, radius };
+            buttonShape.SetCornerRadii (cornerRadii);
             // Sets a transparent color
             CancelButton.Background = buttonShape;
             CancelButton.SetTextColor (Color.Black);

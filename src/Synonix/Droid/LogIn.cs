@@ -445,8 +445,8 @@ namespace Synonix.Droid
                             // account.
                             if (!password.Equals(appState.userGroup.GetDemoPassword()))
                             {
-                                MyFirebaseIIDService firebaseID = new MyFirebaseIIDService();
-                                firebaseID.SendRegistrationToServer(FirebaseInstanceId.Instance.Token, this);
+                                MyFirebaseIIDService iidService = new MyFirebaseIIDService();
+                                iidService.SendRegistrationToServer(FirebaseInstanceId.Instance.Token, this);
                             }
 
                             // MainActivity is started before preferences are saved and this

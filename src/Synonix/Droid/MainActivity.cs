@@ -58,7 +58,7 @@ namespace Synonix.Droid
         private static readonly string TAG = "MainActivity";
         internal static readonly string CHANNEL_ID = "Synonix_notification_channel";
         internal static readonly int NOTIFICATION_ID = 100;
-        internal static readonly string notificationSequence = "FCM Notifications";
+        internal static readonly string CHANNEL_NAME = "FCM Notifications";
         /// <summary>
         /// Index of the container whose data was last loaded, or -1 when none is loaded or a reload
         /// is forced. Comparing it with appState.selectedContainerIndex tells whether a fetch is
@@ -331,7 +331,7 @@ namespace Synonix.Droid
             }
 
             var channel = new NotificationChannel(CHANNEL_ID,
-                                      notificationSequence,
+                                      CHANNEL_NAME,
                                       NotificationImportance.Default)
             {
                 Description = "Firebase Cloud Messages appear in this channel"
@@ -1045,15 +1045,15 @@ namespace Synonix.Droid
             // 1080 px gives 270 points; with a sleepTime of 5000 ms, the window starts 1,350,000
             // ms before the last measurement.
             int dataPointsPerChart = Resources.DisplayMetrics.WidthPixels / 4;
-            long waitTimeMultiplicationFactor = container.lastMeasurementTime - (dataPointsPerChart * appState.sleepTime);
+            long windowStart = container.lastMeasurementTime - (dataPointsPerChart * appState.sleepTime);
 
             if (appState.showThreePhase && appState.GetSelectedContainer().measurementType.Equals("ELECTRICITY"))
             {
-                url = SynonixConstants.URL + SynonixConstants.API_PATH + "getThreePhasePower?containerId=" + container.id + "&from=" + waitTimeMultiplicationFactor + "&to=" + container.lastMeasurementTime + "&interval=" + appState.sleepTime;
+                url = SynonixConstants.URL + SynonixConstants.API_PATH + "getThreePhasePower?containerId=" + container.id + "&from=" + windowStart + "&to=" + container.lastMeasurementTime + "&interval=" + appState.sleepTime;
             }
             else
             {
-                url = SynonixConstants.URL + SynonixConstants.API_PATH + "getPower?containerId=" + container.id + "&from=" + waitTimeMultiplicationFactor + "&to=" + container.lastMeasurementTime + "&interval=" + appState.sleepTime;
+                url = SynonixConstants.URL + SynonixConstants.API_PATH + "getPower?containerId=" + container.id + "&from=" + windowStart + "&to=" + container.lastMeasurementTime + "&interval=" + appState.sleepTime;
             }
             ConnectivityManager connManager = (ConnectivityManager)GetSystemService(ConnectivityService);
             NetworkInfo netInfo = connManager.ActiveNetworkInfo;
@@ -1490,13 +1490,12 @@ namespace Synonix.Droid
         /// Evaluate the container data. Processing for a three phase container.
         /// </summary>
         /// <param name="consumptionSeries">Array of power series.</param>
-        /// <param name="dataAdapterList">Array of storing the datetime x value and double y value</param>
-        private void ProcessLivePhaseDataAndUpdate(IList<ConsumptionSeries> consumptionSeries, IList<List<DataPoint>> dataAdapterList)
+        /// <param name="dataPointsPerSeries">Array of storing the datetime x value and double y value</param>
+        private void ProcessLivePhaseDataAndUpdate(IList<ConsumptionSeries> consumptionSeries, IList<List<DataPoint>> dataPointsPerSeries)
         {
-            IList<List<DataPoint>> dataPointsPerSeries = dataAdapterList;
             if (dataPointsPerSeries != null)
             {
-                containerViewsAndData.CalculateLiveReadings(dataAdapterList, consumptionSeries);
+                containerViewsAndData.CalculateLiveReadings(dataPointsPerSeries, consumptionSeries);
                 containerViewsAndData.CalculateLiveThreePhase(dataPointsPerSeries, consumptionSeries);
                 containerViewsAndData.UpdateLiveThreePhase();
             }
@@ -1892,8 +1891,8 @@ namespace Synonix.Droid
             var editor = prefs.Edit();
             editor.PutBoolean("CollectAnalytics", appState.collectAnalytics);
             editor.Commit();
-            var tokenParam = "?enableTracking=" + appState.collectAnalytics;
-            var url = SynonixConstants.URL + SynonixConstants.API_PATH + "setAnalyticsPreference" + tokenParam;
+            var trackingParam = "?enableTracking=" + appState.collectAnalytics;
+            var url = SynonixConstants.URL + SynonixConstants.API_PATH + "setAnalyticsPreference" + trackingParam;
             FetchData.GetAsync(url, (response) =>
             {
                 try
@@ -1951,10 +1950,10 @@ namespace Synonix.Droid
                 DateTime selectedDate = CalendarUtils.ConvertUnixTimeStamp(selectedDateInUnix, false).ToLocalTime();
                 DismissDialog(DATE_DIALOG_ID);
                 timeRange = currentChart.GetTimeRange();
-                DateTime fromSelectedLoweredDate = CalendarUtils.ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime();
+                DateTime rangeStartDate = CalendarUtils.ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime();
                 //if the date that has been selected is the same as that of the last selected date, the request to update the chart with a new timeRange and data will be discarded.
-                if (selectedDate.Day != fromSelectedLoweredDate.Day || selectedDate.Month != fromSelectedLoweredDate.Month ||
-                    selectedDate.Year != fromSelectedLoweredDate.Year)
+                if (selectedDate.Day != rangeStartDate.Day || selectedDate.Month != rangeStartDate.Month ||
+                    selectedDate.Year != rangeStartDate.Year)
                 {
                     int increment = currentChart.GetIncrement(selectedDate);
                     IncrementDateAndUpdate(increment);

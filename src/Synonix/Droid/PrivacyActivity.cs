@@ -142,13 +142,13 @@ namespace Synonix.Droid
 			
 			tabTextView.Text = tabText;
 
-			Android.App.ActionBar.Tab impressumTab = actionBar.NewTab();
-			impressumTab.SetCustomView(tabTextView);
-			impressumTab.SetTag(tag);
+			Android.App.ActionBar.Tab tab = actionBar.NewTab();
+			tab.SetCustomView(tabTextView);
+			tab.SetTag(tag);
 
-			impressumTab.TabSelected += new EventHandler<ActionBar.TabEventArgs>(TabSelected);
-			impressumTab.TabUnselected += new EventHandler<ActionBar.TabEventArgs>(TabUnselected);
-			ActionBar.AddTab(impressumTab);
+			tab.TabSelected += new EventHandler<ActionBar.TabEventArgs>(TabSelected);
+			tab.TabUnselected += new EventHandler<ActionBar.TabEventArgs>(TabUnselected);
+			ActionBar.AddTab(tab);
 		}
 
 		private void TabSelected(object sender, Android.App.ActionBar.TabEventArgs e)

@@ -128,19 +128,19 @@ namespace Synonix.Droid
             ActivateCostButton();
             SetCostViewsVisibility();
 
-            bool hasValue;
+            bool visibilityChanged;
             // The result of the tooltip check is overwritten by the next line, so only the
             // visibility change on the range data has an effect.
             if(dayChartUtils.IsTooltipShown())
             {
-                hasValue = ChangeVisibilityIfCostDataNull(dayChartUtils.totalEnergiesAndCosts);
+                visibilityChanged = ChangeVisibilityIfCostDataNull(dayChartUtils.totalEnergiesAndCosts);
 
             }
-            hasValue = ChangeVisibilityIfCostDataNull(totalEnergiesAndCosts);
+            visibilityChanged = ChangeVisibilityIfCostDataNull(totalEnergiesAndCosts);
             
             // When cost data is present and three-phase is off, the method returns before any cost
             // text is written.
-            if (hasValue && appState.showThreePhase == false)
+            if (visibilityChanged && appState.showThreePhase == false)
             {
                 return;
             }

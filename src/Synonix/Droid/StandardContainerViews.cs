@@ -143,16 +143,16 @@ namespace Synonix.Droid
             ActivateCostButton();
             SetCostViewsVisibility();
             
-            bool hasValue;
+            bool visibilityChanged;
             if(dayChartUtils.IsTooltipShown())
             {
-                hasValue = ChangeVisibilityIfCostDataNull(dayChartUtils.totalEnergiesAndCosts);
+                visibilityChanged = ChangeVisibilityIfCostDataNull(dayChartUtils.totalEnergiesAndCosts);
             }
-            hasValue = ChangeVisibilityIfCostDataNull(totalEnergiesAndCosts);
+            visibilityChanged = ChangeVisibilityIfCostDataNull(totalEnergiesAndCosts);
 
-            // Any cost data present returns early, so the later hasValue check is never reached
-            // with true.
-            if (hasValue)
+            // A prompt shown in place of missing cost data returns early, so the later
+            // visibilityChanged check is never reached with true.
+            if (visibilityChanged)
             {
                 return;
             }
@@ -161,7 +161,7 @@ namespace Synonix.Droid
                 UpdateThreePhaseCost(totalEnergiesAndCosts);
                 return;
             }
-            if(hasValue)
+            if(visibilityChanged)
             {
                 return;
             }
