@@ -296,7 +296,7 @@ namespace Synonix.Droid
 
             // Values are divided by 1000, so 1500 becomes 1.5. The sign is kept only for
             // bidirectional containers or the three-phase view; otherwise -1500 plots as 1.5.
-            double valueY = (appState.GetSelectedContainer().solution.Equals("BIDIRECTIONAL") || appState.showThreePhase) ? Convert.ToDouble(measurement.y * Math.Pow(10, -3)) : Convert.ToDouble(Math.Abs(measurement.y) * Math.Pow(10, -3));
+            double valueY = (appState.GetSelectedContainer().solution.Equals("BIDIRECTIONAL") || appState.showThreePhase) ? measurement.y * Math.Pow(10, -3) : Math.Abs(measurement.y) * Math.Pow(10, -3);
 
             // Voltage points do not affect the recorded Y limits.
             if (!isVoltageSeries)

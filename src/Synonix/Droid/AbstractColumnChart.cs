@@ -166,7 +166,7 @@ namespace Synonix.Droid
                             double value = 0, cost = 0;
                             // Raw values are scaled by 10^-10, or by 10^-3 for volume series of
                             // non-electricity meters; for example y = 25000000000 gives 2.5.
-                            value = Convert.ToDouble(eachValue.y * Math.Pow(10, scaleExponent));
+                            value = eachValue.y * Math.Pow(10, scaleExponent);
                             cost = FormatDecimal(Math.Abs(eachValue.cost));
                             // The base price is added only to consumption bars. Feed bars add the
                             // self-consumption reward instead, and both are taken as absolute

@@ -90,7 +90,7 @@ namespace Synonix.Droid
             }
 
             float borderwidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, appliance.applianceAppearanceConfigurations.buttonBorderWidth, Resources.DisplayMetrics);
-            float radius = TypedValue.ApplyDimension(ComplexUnitType.Dip, (float) 30, Resources.DisplayMetrics);
+            float radius = TypedValue.ApplyDimension(ComplexUnitType.Dip, 30, Resources.DisplayMetrics);
             GradientDrawable buttonShape = new GradientDrawable();
             buttonShape.SetStroke((int)borderwidth, Color.Transparent);
             if (GlobalState.GetInstance().userGroup is JalmefenUserGroup)

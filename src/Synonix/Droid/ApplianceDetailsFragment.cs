@@ -249,7 +249,7 @@ namespace Synonix.Droid
 				cornerRadius, cornerRadius, cornerRadius, cornerRadius };
 			shape.SetCornerRadii (corners);
 
-			shape.SetColor ((int)primaryColor);
+			shape.SetColor (primaryColor);
 			customTitle.Background = shape;
 			customTitle.Checked = true;
 		}

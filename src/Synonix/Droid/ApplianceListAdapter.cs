@@ -51,7 +51,7 @@ namespace Synonix.Droid
             AwesomeRadioButton moreInfoButton = view.FindViewById<AwesomeRadioButton> (Resource.Id.moreInfoButton);
             iconRow.Tag = moreInfoButton.Tag = position;
             float borderwidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, activity.Resources.DisplayMetrics);
-            float radius = TypedValue.ApplyDimension (ComplexUnitType.Dip, (float) 5, activity.Resources.DisplayMetrics);
+            float radius = TypedValue.ApplyDimension (ComplexUnitType.Dip, 5, activity.Resources.DisplayMetrics);
             GradientDrawable buttonShape = new GradientDrawable();
             buttonShape.SetStroke ((int) borderwidth, Color.Transparent);
             float[] cornerRadii = new float[] { radius, radius, radius, radius, radius, radius, radius, radius};

@@ -143,25 +143,25 @@ namespace Synonix.Droid
         {
             // The title colour serves as both the border stroke and the fill, so the title button
             // looks like one solid bar.
-            var color = new Android.Graphics.Color (ContextCompat.GetColor((Android.Content.Context) this.Activity, Resource.Color.info_popup_title_color));
+            var color = new Android.Graphics.Color (ContextCompat.GetColor(this.Activity, Resource.Color.info_popup_title_color));
             float borderwidth = TypedValue.ApplyDimension (ComplexUnitType.Dip, 1, Resources.DisplayMetrics);
             // A radius of 0.1 dip rounds the corners only barely; all eight entries of the radii
             // array get the same value.
-            float radius = TypedValue.ApplyDimension (ComplexUnitType.Dip, (float) 0.1, Resources.DisplayMetrics);
+            float radius = TypedValue.ApplyDimension (ComplexUnitType.Dip, 0.1f, Resources.DisplayMetrics);
 
             GradientDrawable buttonShape = new GradientDrawable();
             buttonShape.SetStroke((int) borderwidth, color);
             float[] cornerRadii = new float[] { radius, radius, radius, radius, radius, radius, radius, radius};
             buttonShape.SetCornerRadii(cornerRadii);
-            buttonShape.SetColor((int)color);
+            buttonShape.SetColor(color);
 
-            var popUpTitle = new AwesomeRadioButton ((Android.Content.Context) this.Activity)
+            var popUpTitle = new AwesomeRadioButton (this.Activity)
             {
                 Background = buttonShape,
                 Checked = true
             };
 
-            var builder = new Android.App.AlertDialog.Builder((Android.Content.Context)this.Activity)
+            var builder = new Android.App.AlertDialog.Builder(this.Activity)
                                      .SetCustomTitle (popUpTitle)
                                      .SetMessage (Resources.GetString (Resource.String.ApplianceListFragment_InfoMessage))
                                      .SetCancelable (true);

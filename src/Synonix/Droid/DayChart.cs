@@ -99,7 +99,7 @@ namespace Synonix.Droid
                 onGesture = false;
             }
 
-			appState.dayMeasurementInterval = (long)measurementPointsCount;
+			appState.dayMeasurementInterval = measurementPointsCount;
 			var interval = appState.dayMeasurementInterval;
 
 			// On Wi-Fi the interval is forced to 15 s, so the full day is fetched at high

@@ -82,9 +82,9 @@ namespace Synonix.Droid
             {
                 devicePriceText.Visibility = ViewStates.Visible;
 
-                var tmpPrice = Math.Round((double)tmpAppliance.cost.Value, 2);
+                var tmpPrice = Math.Round(tmpAppliance.cost.Value, 2);
 
-                devicePriceText.Text = Math.Abs(tmpPrice) > 0 ? Math.Round((double)tmpAppliance.cost.Value, 2).ToString() + " €" : " - ";
+                devicePriceText.Text = Math.Abs(tmpPrice) > 0 ? Math.Round(tmpAppliance.cost.Value, 2).ToString() + " €" : " - ";
             }
             else
             {

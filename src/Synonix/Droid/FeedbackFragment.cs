@@ -147,8 +147,8 @@ namespace Synonix.Droid
 
             // A transparent border with 5 dip corners leaves the cancel button as just its black
             // text.
-            float borderwidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, (float) 1, Resources.DisplayMetrics);
-            float radius = TypedValue.ApplyDimension (ComplexUnitType.Dip, (float)5, Resources.DisplayMetrics);
+            float borderwidth = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, Resources.DisplayMetrics);
+            float radius = TypedValue.ApplyDimension (ComplexUnitType.Dip, 5, Resources.DisplayMetrics);
             GradientDrawable buttonShape = new GradientDrawable ();
             buttonShape.SetStroke ((int)borderwidth, Color.Transparent);
             float[] cornerRadii = new float[] { radius, radius, radius, radius, radius, radius, radius, radius };

@@ -344,7 +344,7 @@ namespace Synonix.Droid
                 launchCounter = -1;
                 SaveFeedbackData();
             });
-            alertDialog.SetButton3(GetString(Resource.String.feedback_popup_retry), (EventHandler<DialogClickEventArgs>)delegate (object s, DialogClickEventArgs ev)
+            alertDialog.SetButton3(GetString(Resource.String.feedback_popup_retry), delegate (object s, DialogClickEventArgs ev)
             {
                 alertDialog.Dismiss();
                 // Relaunches LogIn, which increments the counter again; starting from -1, the
@@ -353,7 +353,7 @@ namespace Synonix.Droid
                 launchCounter = -1;
                 SaveFeedbackData();
             });
-            alertDialog.SetButton(GetString(Resource.String.feedback_popup_neutral), (EventHandler<DialogClickEventArgs>)delegate (object s, DialogClickEventArgs ev)
+            alertDialog.SetButton(GetString(Resource.String.feedback_popup_neutral), delegate (object s, DialogClickEventArgs ev)
             {
                 alertDialog.Dismiss();
                 // Sets feedbackFrozen, which stops the counter at 0, so the popup will not appear

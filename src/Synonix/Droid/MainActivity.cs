@@ -761,13 +761,13 @@ namespace Synonix.Droid
                 container.hasThreePhase = true;
                 segment1.SetBootstrapText(IconResolver.ResolveMarkdown(this, "{disco_house-gas}", false));
                 segment2.SetBootstrapText(IconResolver.ResolveMarkdown(this, "{disco_house-bulb}", false));
-                ((TextView)segment1).SetTextSize(ComplexUnitType.Sp, 25);
-                ((TextView)segment2).SetTextSize(ComplexUnitType.Sp, 25);
+                segment1.SetTextSize(ComplexUnitType.Sp, 25);
+                segment2.SetTextSize(ComplexUnitType.Sp, 25);
             }
             else if (container.measurementType.Equals("WATER"))
             {
                 segment1.SetBootstrapText(IconResolver.ResolveMarkdown(this, "{disco_faucet}", false));
-                ((TextView)segment1).SetTextSize(ComplexUnitType.Sp, 25);
+                segment1.SetTextSize(ComplexUnitType.Sp, 25);
                 appState.showThreePhase = false;
             }
             else
@@ -775,9 +775,9 @@ namespace Synonix.Droid
                 segment1.SetBootstrapText(IconResolver.ResolveMarkdown(this, "{disco_diagram_icon}", false));
                 segment2.SetBootstrapText(IconResolver.ResolveMarkdown(this, "{disco_sea-waves}", false));
                 segment3.SetBootstrapText(IconResolver.ResolveMarkdown(this, "{disco_light-bulb}", false));
-                ((TextView)segment1).SetTextSize(ComplexUnitType.Sp, 20);
-                ((TextView)segment2).SetTextSize(ComplexUnitType.Sp, 20);
-                ((TextView)segment3).SetTextSize(ComplexUnitType.Sp, 20);
+                segment1.SetTextSize(ComplexUnitType.Sp, 20);
+                segment2.SetTextSize(ComplexUnitType.Sp, 20);
+                segment3.SetTextSize(ComplexUnitType.Sp, 20);
             }
             visibleSegments = 3;
             firstSegment = segment1;

@@ -153,8 +153,8 @@ namespace Synonix.Droid
 			//round corner button
 			primaryColor = Resources.GetColor(Resource.Color.primary);
 			// 1 dp and 5 dp turned into pixels for the current screen density.
-			stroke = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, ((Context)Activity).Resources.DisplayMetrics);
-			radius = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, ((Context)Activity).Resources.DisplayMetrics);
+			stroke = TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, Activity.Resources.DisplayMetrics);
+			radius = TypedValue.ApplyDimension(ComplexUnitType.Dip, 5, Activity.Resources.DisplayMetrics);
 
 			// One drawable is shared as background by all four +/- buttons, so a change to it
 			// shows on each of them.
@@ -162,7 +162,7 @@ namespace Synonix.Droid
 			radii = new float[] { radius, radius, radius, radius, radius, radius, radius, radius };
 			shape.SetCornerRadii(radii);
 			shape.SetStroke((int)stroke, Color.Transparent);
-			shape.SetColor((int)Color.ParseColor("#e0e0e0"));
+			shape.SetColor(Color.ParseColor("#e0e0e0"));
 
 			EditRadioButton(addRoom);
 			EditRadioButton(deleteRoom);
@@ -368,7 +368,7 @@ namespace Synonix.Droid
 
 		private void HideKeyboard(View view)
 		{
-			InputMethodManager inputMethodManager = (InputMethodManager)((Context)Activity).GetSystemService(Context.InputMethodService);
+			InputMethodManager inputMethodManager = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
 			// The window token must belong to the focused field for the keyboard to close; flags 0
 			// means no extra options.
 			inputMethodManager.HideSoftInputFromWindow(view.WindowToken, 0);

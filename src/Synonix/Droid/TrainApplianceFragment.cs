@@ -138,7 +138,7 @@ namespace Synonix.Droid
             // test if add appliance was chosen
             if (applianceLabels[e.Position].Equals("Add a new appliance"))
             {
-                AddApplianceClicked(sender, e as EventArgs);
+                AddApplianceClicked(sender, e);
             }
         }
 

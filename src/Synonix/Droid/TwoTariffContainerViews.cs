@@ -52,7 +52,7 @@ namespace Synonix.Droid
         {
             if (containerLiveData.house != null)
             {
-                live = (float) containerLiveData.house.Value;
+                live = containerLiveData.house.Value;
                 liveAndCostViewRefs.houseTV.Text = Convert.ToDouble(unitScaling.LimitToFourDigits(live)).ToString("G",
                                                        CultureInfo.CreateSpecificCulture(MainActivity.cultureInfo)) + " " + liveUnits;
 
@@ -169,7 +169,7 @@ namespace Synonix.Droid
                     tmpTotalEnergiesAndCosts.Add("totalMainConsumption", totalConsumption);
                     if (appState.GetSelectedContainer().tariff != null)
                     {
-                        tmpTotalEnergiesAndCosts.Add("consumptionCostMain", totalConsumption * (double)appState.GetSelectedContainer().tariff.pricePerKWh.Value);
+                        tmpTotalEnergiesAndCosts.Add("consumptionCostMain", totalConsumption * appState.GetSelectedContainer().tariff.pricePerKWh.Value);
                     }
                     else if (!tmpTotalEnergiesAndCosts.ContainsKey("notAvailable"))
                     {
@@ -182,7 +182,7 @@ namespace Synonix.Droid
                     tmpTotalEnergiesAndCosts.Add("totalSecondaryConsumption", totalConsumption);
                     if (appState.GetSelectedContainer().tariff != null)
                     {
-                        tmpTotalEnergiesAndCosts.Add("consumptionCostSecondary", totalConsumption * (double)appState.GetSelectedContainer().tariff.secondaryPricePerKWh.Value);
+                        tmpTotalEnergiesAndCosts.Add("consumptionCostSecondary", totalConsumption * appState.GetSelectedContainer().tariff.secondaryPricePerKWh.Value);
                     }
                     else if (!tmpTotalEnergiesAndCosts.ContainsKey("notAvailable"))
                     {
