@@ -296,8 +296,7 @@ namespace Synonix.Droid
         public override int GetIncrement(DateTime selectedDate)
         {
             var increment = 0;
-            var timeRange = GetTimeRange();
-            var periodStart = ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime();
+            var periodStart = ConvertUnixTimeStamp(GetTimeRange().from, false).ToLocalTime();
 
             // The number of whole months or years from the shown period to the chosen date's one.
             increment = (selectedDate.Year - periodStart.Year) * (GetScope() == TimeRange.Scope.Year ? 1 : 12);

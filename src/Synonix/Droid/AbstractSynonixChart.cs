@@ -124,7 +124,6 @@ namespace Synonix.Droid
             // The totals are computed for the date at the end of the current time range.
             DateTime selectedDate = CalendarUtils.ConvertUnixTimeStamp(timeRange.to, false);
             totalEnergiesAndCosts = DataProcessing.GetTotalEnergyAndCost(ref consumptionSeries, selectedDate);
-            ChartObjects activeChartObject = ChartObjects.getInstance();            
             // Only one info panel is updated, chosen by whether usage or cost is being shown.
             if (appState.showUsage)
             {                

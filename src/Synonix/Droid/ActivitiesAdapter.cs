@@ -92,16 +92,14 @@ namespace Synonix.Droid
             // Converts to local time before formatting; GetTimeFromDateTime converts again.
             DateTime begin = Shared.CalendarUtils.ConvertUnixTimeStamp(applianceActivity.beginTime, false); begin = begin.ToLocalTime();
             DateTime end = Shared.CalendarUtils.ConvertUnixTimeStamp(applianceActivity.endTime, false);
-            string timeRange = GetTimeFromDateTime(begin) + " - " + GetTimeFromDateTime(end);
-            return timeRange;
+            return GetTimeFromDateTime(begin) + " - " + GetTimeFromDateTime(end);
         }
 
         private string GetTimeFromDateTime(DateTime dateTime)
         {
             dateTime = dateTime.ToLocalTime();
             // The "t" pattern with de-DE yields a 24-hour time such as "14:05".
-            string formattedTime = dateTime.ToString("t", CultureInfo.CreateSpecificCulture("de-DE")); // unix timestamp are utc timezone based
-            return formattedTime;
+            return dateTime.ToString("t", CultureInfo.CreateSpecificCulture("de-DE")); // unix timestamp are utc timezone based
         }
     }
 }

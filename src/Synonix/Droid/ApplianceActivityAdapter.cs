@@ -138,8 +138,7 @@ namespace Synonix.Droid
         private string GetTimeFromDateTime(DateTime dateTime)
         {
             dateTime = dateTime.ToLocalTime();
-            string time = dateTime.ToString("t", CultureInfo.CreateSpecificCulture("de-DE"));
-            return time;
+            return dateTime.ToString("t", CultureInfo.CreateSpecificCulture("de-DE"));
         }
     }
 }

@@ -167,7 +167,7 @@ namespace Synonix.Droid
                                      .SetCancelable (true);
 
             // Cancelable is set, so a back press or an outside tap closes the pop-up.
-            var infoDialog = builder.Show ();
+            builder.Show ();
 
             ((AwesomeRadioButton) sender).Checked = false;
 

@@ -77,8 +77,7 @@ namespace Synonix.Droid
         public void SetMarkdownText(string text)
         {
             // A trailing space is appended before the markdown is resolved into icon text.
-            string text2 = text + " ";
-            SetBootstrapText(IconResolver.ResolveMarkdown(Context, text2, IsInEditMode));
+            SetBootstrapText(IconResolver.ResolveMarkdown(Context, text + " ", IsInEditMode));
         }
 
         protected void UpdateBootstrapState()

@@ -121,8 +121,7 @@ namespace Synonix.Droid
         {
             public override void HandleMessage(Message msg)
             {
-                int msgID = msg.What;
-                if (msgID == MSG_DISMISS_TOOLTIP)
+                if (msg.What == MSG_DISMISS_TOOLTIP)
                 {
                     if (tipWindow != null && tipWindow.IsShowing)
                     {

@@ -53,8 +53,7 @@ namespace Synonix.Droid
         public override int GetIncrement(DateTime selectedDate)
         {
             // Whole days from the shown day to the chosen date.
-            int increment = (selectedDate.Date - CalendarUtils.ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime().Date).Days;
-            return increment;
+            return (selectedDate.Date - CalendarUtils.ConvertUnixTimeStamp(timeRange.from, false).ToLocalTime().Date).Days;
         }
         public override TimeRange.Scope GetScope()
 		{
@@ -90,10 +89,6 @@ namespace Synonix.Droid
                 measurementPointsCount = (int) ((interpolationUtils.dataTo - interpolationUtils.dataFrom) / measurementPointsCount);
                 tr = new TimeRange(interpolationUtils.dataFrom, interpolationUtils.dataTo);
 
-				DateTime trua = CalendarUtils.ConvertUnixTimeStamp(tr.from, false);
-				DateTime trut = CalendarUtils.ConvertUnixTimeStamp(tr.to, false);
-                trua = DateTime.SpecifyKind(trua, DateTimeKind.Utc);
-                trut = DateTime.SpecifyKind(trut, DateTimeKind.Utc);
                 // Reset so only this one request uses the gesture range; the next full reload goes
                 // back to the whole day.
                 onGesture = false;
@@ -284,8 +279,6 @@ namespace Synonix.Droid
 						min = xAxis.ActualMinimum - delta / 2;
 						max = xAxis.ActualMaximum + delta / 2;
 					}
-
-					var scaleFactor = maxRange / (max - min);
 
                     DateTime trmin = DateTimeAxis.ToDateTime(min);
                     DateTime trmax = DateTimeAxis.ToDateTime(max);

@@ -206,8 +206,6 @@ namespace Synonix.Droid
 				// axis minimum to the data maximum, whatever value window was dragged.
 				if ((onRotation && !isRectangle) || !onRotation)
 				{
-					var scaleFactor = MainActivity.currentChart.GetScaleFactor ();
-
 					y1 = yAxis.Transform(yAxis.ActualMinimum) * plotView.Height / plotModel.Height;
 					y2 = yAxis.Transform(yAxis.DataMaximum) * plotView.Height / plotModel.Height;
 					toolTipTvParams.Height =(int) Math.Abs(y2 - y1);
@@ -351,7 +349,6 @@ namespace Synonix.Droid
 		{
 			DateTime nextTimeAfterSelection = CalendarUtils.ConvertUnixTimeStamp(appState.timeWindowTo,false);
 
-			ChartObjects chartObjects = ChartObjects.getInstance();
 			if (!isRectangle) {
 				totalEnergiesAndCosts = DataProcessing.GetTotalEnergyAndCost( ref consumptionSeries, nextTimeAfterSelection);
 			}

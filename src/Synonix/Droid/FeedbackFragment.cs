@@ -195,9 +195,6 @@ namespace Synonix.Droid
                 break;
             case (Resource.Id.noButton):
                 feedbackLabelLL.Visibility = ViewStates.Visible;
-                if (applianceActivity != null) {
-                    var i = applianceActivity.deviceName;
-                }
                 break;
             }
         }

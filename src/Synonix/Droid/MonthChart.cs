@@ -81,8 +81,7 @@ namespace Synonix.Droid
 			string dateString = (categoryIndex+1).ToString() + "\t" + MainActivity.dateTV.Text;
 			DateTime date = DateTime.Parse(dateString);
             date = DateTime.SpecifyKind(date, DateTimeKind.Local);
-			var result = CalendarUtils.ToUnixTime(date, true);
-			return result;
+			return CalendarUtils.ToUnixTime(date, true);
 		}
 	}
 }

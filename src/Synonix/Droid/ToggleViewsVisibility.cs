@@ -26,16 +26,11 @@ namespace Synonix.Droid
 
 		 public void SetVisibility()
 		 {
-			LinearLayout.LayoutParams paramsZero = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent, 2f);
-			LinearLayout.LayoutParams paramsCenter = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent, 2f);
-
-			LinearLayout chartLayout1 = ((MainActivity)context).FindViewById<LinearLayout>(Resource.Id.real_time_chart_container);
+			LinearLayout realTimeChartLayout = ((MainActivity)context).FindViewById<LinearLayout>(Resource.Id.real_time_chart_container);
 			LinearLayout costLayout = ((MainActivity)context).FindViewById<LinearLayout>(Resource.Id.cost_container);
-			LinearLayout chartLayout2 = ((MainActivity)context).FindViewById<LinearLayout>(Resource.Id.real_time_extended_container);
-			LinearLayout chartLayout3 = ((MainActivity)context).FindViewById<LinearLayout>(Resource.Id.real_time_cost_chart_container);
+			LinearLayout costChartLayout = ((MainActivity)context).FindViewById<LinearLayout>(Resource.Id.real_time_cost_chart_container);
 
 			ListView listView = ((MainActivity)context).FindViewById<ListView>(Resource.Id.chart_disaggregation_loadings);
-			TextView tvDisAggregation = ((MainActivity)context).FindViewById<TextView>(Resource.Id.chart_disaggregation_unavailable);
 
 			GlobalState appState = GlobalState.GetInstance();
 
@@ -43,14 +38,14 @@ namespace Synonix.Droid
 			{
 				// In real time only the extended container stays as it was; the summary chart,
 				// cost panel and cost chart are all removed from layout.
-				chartLayout1.Visibility = costLayout.Visibility = chartLayout3.Visibility = ViewStates.Gone;
+				realTimeChartLayout.Visibility = costLayout.Visibility = costChartLayout.Visibility = ViewStates.Gone;
 			}
 			else 
 			{
 				// The cost chart container is not made visible again here, so after leaving real
 				// time it keeps whatever state it had.
 				costLayout.Visibility = ViewStates.Visible;
-				chartLayout1.Visibility = ViewStates.Visible;
+				realTimeChartLayout.Visibility = ViewStates.Visible;
 
 			}
 			// This runs after the time-span branch, so on the disaggregation tab the cost panel is

@@ -104,8 +104,7 @@ namespace Synonix.Droid
 			string dateString =  "1\t" + ((CategoryAxis) xAxis).Labels[categoryIndex] + "\t" + MainActivity.dateTV.Text;
 			DateTime date = DateTime.Parse(dateString);
             date = DateTime.SpecifyKind(date, DateTimeKind.Local);
-            var result = CalendarUtils.ToUnixTime(date, true);
-			return result;
+            return CalendarUtils.ToUnixTime(date, true);
 		}
 
 	}
