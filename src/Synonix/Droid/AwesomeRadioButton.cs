@@ -46,9 +46,8 @@ namespace Synonix.Droid
             string markdownText;
             try
             {
-                // Index 0 is the first attribute of the AwesomeRadioButton styleable; it is null
-                // when the layout omits it.
-                markdownText = attributes.GetString(0);
+                // The bootstrapText attribute is null when the layout omits it.
+                markdownText = attributes.GetString(Synonix.Droid.Resource.Styleable.AwesomeRadioButton_bootstrapText);
             }
             finally
             {

@@ -325,7 +325,7 @@ namespace Synonix.Droid
             // Notification channels are new in API 26 (and not a part of the
             // support library). There is no need to create a notification
             // channel on older versions of Android.
-            if ((int)Build.VERSION.SdkInt < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 return;
             }

@@ -371,7 +371,7 @@ namespace Synonix.Droid
 			InputMethodManager inputMethodManager = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
 			// The window token must belong to the focused field for the keyboard to close; flags 0
 			// means no extra options.
-			inputMethodManager.HideSoftInputFromWindow(view.WindowToken, 0);
+			inputMethodManager.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
 		}
 	}
 }
