@@ -239,17 +239,17 @@ namespace Synonix.Droid
 			// A new view is built on every call because an Android view can have only one parent,
 			// and each dialog needs its own title view.
 			customTitle = new AwesomeRadioButton (Activity);
-			Color primaryColor = new Color (ContextCompat.GetColor (Activity, Resource.Color.primary_blue));
+			Color titleColor = new Color (ContextCompat.GetColor (Activity, Resource.Color.primary_blue));
 			float strokeWidth = TypedValue.ApplyDimension (ComplexUnitType.Dip, 1, Resources.DisplayMetrics);
 			float cornerRadius = TypedValue.ApplyDimension (ComplexUnitType.Dip, 0.1f, Resources.DisplayMetrics);
 
 			GradientDrawable shape = new GradientDrawable ();
-			shape.SetStroke ((int)strokeWidth, primaryColor);
+			shape.SetStroke ((int)strokeWidth, titleColor);
 			float[] corners = { cornerRadius, cornerRadius, cornerRadius, cornerRadius,
 				cornerRadius, cornerRadius, cornerRadius, cornerRadius };
 			shape.SetCornerRadii (corners);
 
-			shape.SetColor (primaryColor);
+			shape.SetColor (titleColor);
 			customTitle.Background = shape;
 			customTitle.Checked = true;
 		}
