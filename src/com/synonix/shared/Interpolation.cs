@@ -168,8 +168,7 @@ namespace com.synonix.shared
             } else if (ceiling != null && ceiling.x == time) {
                 return ceiling.y;
             } else if (floor != null && ceiling != null) {
-                long value = (long) (floor.y + (time - floor.x) * (ceiling.y - floor.y * 1.0) / (ceiling.x - floor.x));    
-                return value;
+                return (long) (floor.y + (time - floor.x) * (ceiling.y - floor.y * 1.0) / (ceiling.x - floor.x));
             } else {
                 throw new Exception("not enough values for interpolation");
             }

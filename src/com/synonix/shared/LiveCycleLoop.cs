@@ -336,8 +336,7 @@ namespace com.synonix.shared
                         continue;
                     }
                     // One decimal after dividing by 1000: 12340 becomes 12.3.
-                    double? currentData = Math.Round((series.valuesDecompressed[series.valuesDecompressed.Count - 1].y)/Math.Pow(10, 3),1);
-                    callback(currentData);
+                    callback(Math.Round((series.valuesDecompressed[series.valuesDecompressed.Count - 1].y)/Math.Pow(10, 3),1));
                 }
             }
 
